@@ -5,6 +5,14 @@ public class LiteAppController : MonoBehaviour
 {
     public static LiteAppController Current;
 
+    /// indices into AppAssets.DeviceStyles of the iPhone editions
+    public static class Style
+    {
+        public const int Green = 4;
+        public const int GreenText = 5;
+        public const int MenuButton = 6;
+    }
+
     public static int k_Style_Button = 0;
     public static int k_Style_Number = 1;
     public static int k_Style_LineButton = 3;

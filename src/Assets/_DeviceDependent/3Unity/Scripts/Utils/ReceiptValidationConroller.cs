@@ -7,6 +7,7 @@ public class ReceiptValidationConroller : MonoBehaviour
 
 	void Awake()
 	{
+		ReceiptValidation.Perform(AppInfo);
 		Application.LoadLevel(1);
 	}
 }

@@ -8,6 +8,8 @@ public class iPhoneGenerationSelector : MonoBehaviour
 
 	void Awake()
 	{
+		if (Screen.width >= 960 || Screen.height >= 960) LoadHD();
+		else StartCoroutine(Load(1, 2, "iPhone 3GS or older"));
 	}
 
 	void Update()
