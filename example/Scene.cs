@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-static class Scene
+public static class Scene
 {
 	static readonly Dictionary<int, string> TextureNames = new Dictionary<int, string>
 	{

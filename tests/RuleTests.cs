@@ -1,0 +1,182 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// The rules the jobs rest on, through the game's classes in this process.
+public class RuleTests
+{
+	static Challenge[] Challenges(bool lite)
+	{
+		App.IsLiteEdition = lite;
+		Engine.Building = true;
+		GameObject app = Scene.App("desktop");
+		Engine.Building = false;
+		AppAssets.Active = (AppAssets)app.GetComponent(typeof(AppAssets));
+		Component[] c = AppAssets.Active.GameController.GetComponents(typeof(Challenge));
+		Challenge.All = new Challenge[c.Length];
+		for (int i = 0; i < c.Length; i++) Challenge.All[i] = (Challenge)c[i];
+		Profile.ResetProfiles();
+		for (int i = 0; i < c.Length; i++) Challenge.All[i].Setup(i);
+		return Challenge.All;
+	}
+
+	[Fact]
+	public void SetupLinksTheLevelsAndTheLiteEditionStopsAtFourAStage()
+	{
+		Challenge standard = Challenges(false)[0];
+		LevelStage first = standard.Stages[0], second = standard.Stages[1];
+		Assert.True(first.isTutorialStage && !second.isTutorialStage);
+		Assert.Same(first.levels[1], first.levels[0].NextLevel);
+		Assert.Same(second.levels[0], first.levels[2].NextLevel);
+		Assert.True(first.levels[2].lastLevelOfStage);
+		Assert.Same(Challenge.All[1], standard.next);
+		Assert.Equal("3x3x3", first.levels[0].DisplaySize);
+		Assert.Equal(19, standard.LevelsCount);
+
+		standard = Challenges(true)[0];
+		Assert.True(standard.Stages[1].levels[3].lastLevelOfStage);
+		Assert.Same(standard.Stages[2].levels[0], standard.Stages[1].levels[3].NextLevel);
+		Assert.True(standard.Stages[0].levels[2].lastLevelOfStage);
+		App.IsLiteEdition = false;
+	}
+
+	[Fact]
+	public void LocksFollowTheUnlockedCountsAndRefreshRecounts()
+	{
+		Challenge standard = Challenges(false)[0];
+		Profile.Reset(false);
+		Assert.False(standard.Stages[0].locked);
+		Assert.True(standard.Stages[1].locked);
+		Assert.False(standard.Stages[0].levels[0].locked);
+		Assert.True(standard.Stages[0].levels[1].locked);
+		Assert.True(Challenge.All[1].Stages[0].levels[0].locked);
+
+		standard.Stages[0].levels[0].completedCount = 1;
+		standard.Stages[0].levels[0].playCount = 2;
+		standard.Stages[0].levels[1].playCount = 1;
+		standard.Stages[0].Refresh();
+		standard.Refresh();
+		Assert.Equal(1, standard.Stages[0].LevelsComplete);
+		Assert.Equal(2, standard.Stages[0].LevelsPlayed);
+		Assert.Equal(100f / 3, standard.Stages[0].Progress, 3);
+		Assert.Equal(8, standard.LevelsLeftForNextChallenge);
+		Assert.Equal(1, Profile.Current.AllLevelsCompleted);
+
+		standard.UnlockTest(true);
+		Assert.True(standard.Completed);
+		Assert.Equal(0, standard.LevelsLeftForNextChallenge);
+
+		Challenges(true);
+		Challenge.cStandard.UnlockAll();
+		Challenge.cStandard.Refresh();
+		Assert.True(LiteAppController.NoLevelsLeft);
+		Assert.False(LiteAppController.CanUnlock());
+		App.IsLiteEdition = false;
+		Assert.True(LiteAppController.CanUnlock());
+	}
+
+	[Fact]
+	public void AProfileIsSavedAndReadBack()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "cubetastic-rules-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Settings.Path = dir + "/";
+		Challenge standard = Challenges(false)[0];
+		Profile.Reset(false);
+		Profile.Current.name = "Ann";
+		Profile.Current.stats_All_Moves = 42;
+		Profile.Current.trophies_All[(int)Trophy.Time] = 3;
+		LevelEntry level = standard.Stages[0].levels[1];
+		level.completedCount = 2;
+		level.bestScore = new ScoreEntry(30, 12, 4);
+		level.trophies[(int)Trophy.Combi] = 1;
+		standard.Stages[0].LevelsUnlocked = 3;
+		Profile.Current.Quickgame_Unlocked = true;
+		Profile.Save();
+		Assert.True(File.Exists(dir + "/profile1.data"));
+
+		Profile.Reset(false);
+		Assert.Equal(0, standard.Stages[0].levels[1].completedCount);
+		Profile.Load();
+		Assert.Equal(42, Profile.Current.stats_All_Moves);
+		Assert.Equal(3, Profile.Current.trophies_All[(int)Trophy.Time]);
+		Assert.Equal(2, level.completedCount);
+		Assert.Equal(12, level.bestScore.moves);
+		Assert.Equal(1, level.trophies[(int)Trophy.Combi]);
+		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
+		Assert.True(Profile.Current.Quickgame_Unlocked);
+		Directory.Delete(dir, true);
+	}
+
+	[Fact]
+	public void TheIPadEditionsPrefsAreRead()
+	{
+		PlayerPrefs.File = Path.GetTempFileName();
+		Challenge standard = Challenges(false)[0];
+		Profile.Reset(false);
+		PlayerPrefs.SetInt("st_Unlocked", 2);
+		PlayerPrefs.SetInt("st_stats_Completed", 5);
+		PlayerPrefs.SetInt("st_Stage1_Unlocked", 3);
+		PlayerPrefs.SetInt("st_Stage1_Level2_Completed", 1);
+		PlayerPrefs.SetInt("st_Stage1_Level2_Best_Moves", 9);
+		standard.Load_iPad();
+		Assert.Equal(2, standard.StagesUnlocked);
+		Assert.Equal(5, standard.stats_Completed);
+		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
+		Assert.Equal(1, standard.Stages[0].LevelsComplete);
+		Assert.Equal(9, standard.Stages[0].levels[1].bestScore.moves);
+		PlayerPrefs.DeleteAll();
+		File.Delete(PlayerPrefs.File);
+	}
+
+	/// a level woken in this process: its blocks sorted to the top and the player on its start cell
+	static CubeLevel Wake(string[] top)
+	{
+		Engine.Building = true;
+		if (AppAssets.Active == null) Challenges(false);
+		GameObject prefab = Scene.Level("rules", 3, top);
+		Engine.Building = false;
+		CubeLevel cube = (CubeLevel)((GameObject)Object.Instantiate(prefab)).GetComponent(typeof(CubeLevel));
+		Game.Cube = cube;
+		cube.GetBlocks();
+		cube.TopBlocks = new CubeBlock[9];
+		cube.TopBlockSides = new CubeBlockSide[9];
+		cube.DownBlocks = new CubeBlock[9];
+		cube.DownBlockSides = new CubeBlockSide[9];
+		cube.StartBlocks();
+		for (int i = 0; i < 12; i++) Engine.Frame();
+		ActorPlayer.X = cube.PlayerStartX;
+		ActorPlayer.Y = cube.PlayerStartY;
+		ActorPlayer.ColorID = 0;
+		Object.Instantiate(AppAssets.Active.Player);
+		Goal.SwitchCount = 0;
+		Goal.SwitchesActive = 0;
+		return cube;
+	}
+
+	static CellMarker At(CubeLevel cube, int x, int y) { return cube.topCells[(x - 1) * 3 + (y - 1)]; }
+
+	[Fact]
+	public void PathsStayInsideTheMovementGridOfThePlayersColour()
+	{
+		CubeLevel cube = Wake(new[] { "S01", "101", "00G" });
+		CellMarker.GetMovementGrid(At(cube, 1, 1));
+		Assert.True(CellMarker.MovementGrid.Contains(At(cube, 1, 2)));
+		Assert.True(CellMarker.MovementGrid.Contains(At(cube, 3, 3)));
+		Assert.False(CellMarker.MovementGrid.Contains(At(cube, 1, 3)));
+		Assert.False(CellMarker.MovementGrid.Contains(At(cube, 2, 1)));
+
+		CellMarker.GetPath(At(cube, 1, 1), At(cube, 3, 3));
+		Assert.Equal(5, CellMarker.Pathfinder.Solution.Count);
+		Assert.Same(At(cube, 2, 2), ((AStarNode2D)CellMarker.Pathfinder.Solution[2]).cell);
+		Assert.True(ActorPlayer.LockByMovement);
+
+		CellMarker.GetPath(At(cube, 1, 1), At(cube, 1, 3));
+		Assert.Equal(0, CellMarker.Pathfinder.Solution.Count);
+
+		cube = Wake(new[] { "Sb1", "111", "11G" });
+		CellMarker.GetMovementGrid(At(cube, 1, 1));
+		Assert.True(CellMarker.MovementGrid.Contains(At(cube, 1, 2)));
+		Assert.Equal(1, CellMarker.MovementGrid.Count);
+	}
+}
