@@ -66,7 +66,7 @@ static class Program
 			case "release": Input.SetMouseButton(0, false); Frames(1); return true;
 			case "rdrag": RightDrag(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)); return true;
 			case "key": Key(w[1]); return true;
-			case "type": Input.inputString = rest; Frames(1); return true;
+			case "type": foreach (char ch in rest) { Input.inputString = ch.ToString(); Frames(1); } return true;
 			case "send":
 				GameObject g = GameObject.Find(w[1]);
 				if (g == null) { Console.WriteLine("no object " + w[1]); return true; }
