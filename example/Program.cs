@@ -65,7 +65,7 @@ static class Program
 			case "move": if (!Point(rest)) return false; Frames(1); return true;
 			case "release": Input.SetMouseButton(0, false); Frames(1); return true;
 			case "rdrag": RightDrag(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)); return true;
-			case "key": Key(w[1]); return true;
+			case "key": Key(w[1], w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 0); return true;
 			case "type": foreach (char ch in rest) { Input.inputString = ch.ToString(); Frames(1); } return true;
 			case "send":
 				GameObject g = GameObject.Find(w[1]);
@@ -94,7 +94,37 @@ static class Program
 			TextMesh t = g.GetComponent<TextMesh>();
 			if (t != null && t.text.Length > 0) Console.WriteLine("3d text [" + g.name + "] " + t.text);
 		}
+		foreach (GameObject g in Engine.objects.ToArray())
+		{
+			Camera cam = g && g.active && Engine.IsLive(g) ? g.GetComponent<Camera>() : null;
+			if (cam == null || !cam.enabled || cam.rect.height <= 0 || g.name != "Game Camera" || Game.Cube == null) continue;
+			Vector3 e = g.transform.eulerAngles;
+			Console.WriteLine(string.Format("camera  yaw {0:0} pitch {1:0}", e.y, e.x > 180 ? e.x - 360 : e.x));
+		}
+		if (Game.Cube != null && Game.Cube.TopBlockSides[0] != null) PrintCube(Game.Cube);
 		Console.WriteLine("---");
+	}
+
+	/// the top of the cube, rows by X: P the player, G the goal, W a goal switch, U an unlock cell,
+	/// a-e a colour changer to colour 0-4, else the colour of the cell
+	static void PrintCube(CubeLevel cube)
+	{
+		for (int x = 1; x <= cube.Size; x++)
+		{
+			string row = "cube    ";
+			for (int y = 1; y <= cube.Size; y++)
+			{
+				CellMarker c = cube.topCells[(x - 1) * cube.Size + (y - 1)];
+				CubeBlockSide top = c.TopSide;
+				if (ActorPlayer.X == x && ActorPlayer.Y == y) row += 'P';
+				else if (c.hasHoverItem == ItemType.GoalSwitch) row += 'W';
+				else if (c.hasHoverItem == ItemType.UnlockCell) row += 'U';
+				else if (top.itemType == ItemType.Goal) row += 'G';
+				else if (top.itemType == ItemType.ColorChanger) row += (char)('a' + top.colorID);
+				else row += top.colorID < 0 ? '.' : (char)('0' + top.colorID);
+			}
+			Console.WriteLine(row + (x == 1 ? "   player colour " + ActorPlayer.ColorID : ""));
+		}
 	}
 
 	static bool destroyed(this GameObject g) { return !g; }
@@ -166,8 +196,8 @@ static class Program
 		Frames(10);
 	}
 
-	/// key [shift+|cmd+|ctrl+|alt+]NAME: down for a frame (with its event), then up
-	static void Key(string spec)
+	/// key [shift+|cmd+|ctrl+|alt+]NAME [SECONDS]: down for a frame (with its event) or held, then up
+	static void Key(string spec, float seconds)
 	{
 		string[] parts = spec.Split('+');
 		string name = parts[parts.Length - 1];
@@ -186,7 +216,7 @@ static class Program
 		Input.SetKey(k, true);
 		Input.KeyEvent = e;
 		if (k == KeyCode.Backspace) Input.inputString = "\b";
-		Frames(1);
+		Frames(Math.Max(1, (int)Math.Round(seconds * 30)));
 		Input.SetKey(k, false);
 		foreach (KeyCode h in held) Input.SetKey(h, false);
 		Frames(1);

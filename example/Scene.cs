@@ -28,6 +28,7 @@ public static class Scene
 		GameObject g = new GameObject(name);
 		if (parent != null) g.transform.parent = parent;
 		g.transform.localPosition = localPosition;
+		g.transform.localRotation = Quaternion.identity;
 		return g;
 	}
 
@@ -169,9 +170,9 @@ public static class Scene
 		Challenge standard = Challenge(g, "ST", "standard challenge", StandardStages());
 		Challenge special = Challenge(g, "SP", "special challenge", new[] { Stage("hover", 0, SpecialLevels()) });
 		Challenge quick = Challenge(g, "QG", "quickgame", new[] {
-			Stage("3x3x3", 0, Array(4, i => Quick(3, i + 2))),
-			Stage("4x4x4", 0, Array(4, i => Quick(4, i + 2))),
-			Stage("5x5x5", 0, Array(4, i => Quick(5, i + 2))) });
+			Stage("3x3x3", 0, Array(4, i => Quick(3, i + 1))),
+			Stage("4x4x4", 0, Array(4, i => Quick(4, i + 1))),
+			Stage("5x5x5", 0, Array(4, i => Quick(5, i + 1))) });
 
 		Go("UIFader", g.transform, Vector3.zero).AddComponent<UIFader>();
 		Go("Dialog", g.transform, Vector3.zero).AddComponent<UIDialog>();
