@@ -27,6 +27,12 @@ static class Program
 		if (size != null) { string[] s = size.Split('x'); Screen.width = int.Parse(s[0]); Screen.height = int.Parse(s[1]); }
 		Screen.resolutions = new[] { new Resolution { width = Screen.width, height = Screen.height } };
 
+		// the iOS apps keep their files in the device's Documents folder: here one in the working directory
+		if (app == "ipad" || app.StartsWith("iphone"))
+		{
+			Environment.SetEnvironmentVariable("HOME", Environment.CurrentDirectory);
+			System.IO.Directory.CreateDirectory("Documents");
+		}
 		Scene.Register(app);
 		Engine.Build(0);
 		Frames(1);

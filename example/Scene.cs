@@ -12,7 +12,7 @@ public static class Scene
 		{ 0, "overlay" }, { 1, "box opaque" }, { 2, "box" }, { 3, "box bg" }, { 4, "highlight" }, { 10, "rotate left" }, { 11, "rotate right" },
 		{ 12, "camera" }, { 15, "pause" }, { 16, "next" }, { 17, "back" }, { 18, "menu" }, { 19, "restart" }, { 20, "quickhelp" },
 		{ 25, "achievements" }, { 26, "statistics" }, { 28, "locked" }, { 29, "music off" }, { 30, "music on" }, { 31, "sound off" },
-		{ 32, "sound on" }, { 33, "fullscreen on" }, { 34, "fullscreen off" }, { 35, "colorblind off" }, { 36, "colorblind on" },
+		{ 32, "sound on" }, { 33, "fullscreen on" }, { 34, "fullscreen off" }, { 35, "colorblind off" }, { 36, "colorblind on" }, { 37, "zoom off" }, { 38, "zoom on" },
 		{ 39, "delete" }, { 40, "settings" }, { 43, "use" }, { 44, "create" }, { 45, "time trophy" }, { 46, "moves trophy" },
 		{ 47, "turns trophy" }, { 48, "combi trophy" }, { 49, "tutorial highlight" }, { 50, "dim" }, { 51, "quickhelp screen" },
 		{ 52, "switch" }, { 53, "twitter" }, { 54, "facebook" }, { 55, "trophy" },
@@ -231,14 +231,14 @@ public static class Scene
 		return e;
 	}
 
-	/// Two stages with the rules, then plain stages (the lite edition counts 17 levels)
+	/// Two stages with the rules, then plain stages (the lite edition counts 17 levels; four fill an iPhone's list)
 	static LevelStage[] StandardStages()
 	{
 		List<LevelStage> stages = new List<LevelStage>();
 		stages.Add(Stage("first steps", 2, new[] {
 			Entry(Level("walk to the goal", 2, new[] { "S00", "110", "11G" }, new[] { "tutorial move" })),
 			Entry(Level("the first turn", 2, new[] { "S11", "111", "00G" }, new[] { "tutorial turn" })),
-			Entry(Level("change colours", 2, new[] { "Sb1", "111", "11G" })) }));
+			Entry(Level("change colours", 2, new[] { "Sb1", "111", "11G" })), Entry(Plain("a short way", 3)) }));
 		stages.Add(Stage("switches", 2, new[] {
 			Entry(Level("switch and lock", 2, new[] { "SUW", "110", "11G" })),
 			Entry(Plain("a straight way", 3)), Entry(Plain("another way", 4)), Entry(Plain("a longer way", 5)) }));

@@ -58,7 +58,8 @@ public class LevelTests
 			Assert.Contains("played: 1x  -  not yet completed", s[6]);
 			Assert.Contains("3. change colours", s[7]);
 			Assert.DoesNotContain("(disabled) skip this level", s[7]);
-			Assert.Contains("goal not active", s[8]);
+			Assert.Contains("cube    P00", s[8]);
+			Assert.DoesNotContain("game paused", s[8]);
 		}
 	}
 

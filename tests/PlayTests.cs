@@ -103,7 +103,7 @@ public class PlayTests
 			string script = Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; " + Walk1
 				+ "click next level; wait 5; key Space; wait 1; press 2_1; move 2_2; release; wait 2; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 5; "
 				+ "click next level; wait 5; press 1_1; move 1_2; release; wait 1; press 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; "
-				+ "click next stage; wait 5; press 1_1; move 1_2; move 1_3; move 2_3; release; wait 2; press 2_3; move 3_3; release; wait 5; "
+				+ "click next level; wait 5; " + Plain(3) + "click next stage; wait 5; press 1_1; move 1_2; move 1_3; move 2_3; release; wait 2; press 2_3; move 3_3; release; wait 5; "
 				+ "click next level; wait 5; " + Plain(3) + "screen; click next level; wait 5; " + Plain(4) + "click next level; wait 5; " + Plain(5)
 				+ "click next stage; wait 5; " + Plain(3) + "click next level; wait 5; " + Plain(3) + "screen; quit";
 			string output = run.Start("desktop", script);
@@ -114,7 +114,7 @@ public class PlayTests
 				+ "click next level; wait 5; " + Plain(3) + "screen; click back to menu; wait 3; key Escape; wait 2; key Escape; wait 2; screen");
 			string[] s = output.Split("--- screen");
 			Assert.Contains("quickgame unlocked", s[1]);
-			Assert.Contains("9/19 levels", s[2]);
+			Assert.Contains("10/20 levels", s[2]);
 		}
 	}
 
@@ -129,7 +129,7 @@ public class PlayTests
 		using (Run run = new Run())
 		{
 			string finished = run.Start("desktop", "wait 4; type #cube3; click okay; wait 1; click play; wait 2; screen");
-			Assert.Contains("19/19 levels and 5/5 stages complete", finished);
+			Assert.Contains("20/20 levels and 5/5 stages complete", finished);
 		}
 	}
 

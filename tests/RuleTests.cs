@@ -27,16 +27,16 @@ public class RuleTests
 		LevelStage first = standard.Stages[0], second = standard.Stages[1];
 		Assert.True(first.isTutorialStage && !second.isTutorialStage);
 		Assert.Same(first.levels[1], first.levels[0].NextLevel);
-		Assert.Same(second.levels[0], first.levels[2].NextLevel);
-		Assert.True(first.levels[2].lastLevelOfStage);
+		Assert.Same(second.levels[0], first.levels[3].NextLevel);
+		Assert.True(first.levels[3].lastLevelOfStage);
 		Assert.Same(Challenge.All[1], standard.next);
 		Assert.Equal("3x3x3", first.levels[0].DisplaySize);
-		Assert.Equal(19, standard.LevelsCount);
+		Assert.Equal(20, standard.LevelsCount);
 
 		standard = Challenges(true)[0];
 		Assert.True(standard.Stages[1].levels[3].lastLevelOfStage);
 		Assert.Same(standard.Stages[2].levels[0], standard.Stages[1].levels[3].NextLevel);
-		Assert.True(standard.Stages[0].levels[2].lastLevelOfStage);
+		Assert.True(standard.Stages[0].levels[3].lastLevelOfStage);
 		App.IsLiteEdition = false;
 	}
 
@@ -58,8 +58,8 @@ public class RuleTests
 		standard.Refresh();
 		Assert.Equal(1, standard.Stages[0].LevelsComplete);
 		Assert.Equal(2, standard.Stages[0].LevelsPlayed);
-		Assert.Equal(100f / 3, standard.Stages[0].Progress, 3);
-		Assert.Equal(8, standard.LevelsLeftForNextChallenge);
+		Assert.Equal(25f, standard.Stages[0].Progress, 3);
+		Assert.Equal(9, standard.LevelsLeftForNextChallenge);
 		Assert.Equal(1, Profile.Current.AllLevelsCompleted);
 
 		standard.UnlockTest(true);

@@ -100,6 +100,7 @@ namespace UnityEngine
 	{
 		public string Kind, Text;
 		public Rect Rect;
+		internal string Key;
 		public bool Enabled;
 		public override string ToString() { return string.Format("{0,-7} [{1}]{2} {3}", Kind, Rect, Enabled ? "" : " (disabled)", Text); }
 	}
@@ -150,14 +151,12 @@ namespace UnityEngine
 				pressed = null;
 				Vector2 m = MouseGUI;
 				for (int i = drawing.Count - 1; i >= 0; i--)
-					if ((drawing[i].Kind == "button" || drawing[i].Kind == "field") && drawing[i].Enabled && drawing[i].Rect.Contains(m)) { pressed = Key(drawing[i], i); break; }
+					if ((drawing[i].Kind == "button" || drawing[i].Kind == "field") && drawing[i].Enabled && drawing[i].Rect.Contains(m)) { pressed = drawing[i].Key; break; }
 				pressing = pressed;
 			}
 			if (!Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0)) pressed = null;
 			Input.KeyEvent = null;
 		}
-
-		static string Key(DrawnControl c, int index) { return c.Kind + "|" + c.Text + "|" + c.Rect; }
 
 		static Vector2 MouseGUI { get { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); } }
 
@@ -165,6 +164,12 @@ namespace UnityEngine
 		{
 			Rect s = new Rect(r.x + Offset.x, r.y + Offset.y, r.width, r.height);
 			DrawnControl c = new DrawnControl { Kind = kind, Rect = s, Text = text ?? string.Empty, Enabled = enabled };
+			// like a control id: the same control in the same order from frame to frame, wherever it moves
+			string k = kind + "|" + c.Text;
+			int n;
+			keys.TryGetValue(k, out n);
+			keys[k] = n + 1;
+			c.Key = k + "|" + n;
 			drawing.Add(c);
 			return c;
 		}
@@ -202,11 +207,7 @@ namespace UnityEngine
 		/// True in the frame the left button is released over the control it went down on
 		internal static bool Click(DrawnControl c)
 		{
-			string k = Key(c, drawing.Count - 1);
-			int n;
-			keys.TryGetValue(k, out n);
-			keys[k] = n + 1;
-			if (!c.Enabled || !Input.GetMouseButtonUp(0) || pressing != k || !c.Rect.Contains(MouseGUI) || n > 0) return false;
+			if (!c.Enabled || !Input.GetMouseButtonUp(0) || pressing != c.Key || !c.Rect.Contains(MouseGUI)) return false;
 			pressing = null;
 			return true;
 		}
