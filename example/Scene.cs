@@ -13,9 +13,9 @@ public static class Scene
 		{ 12, "camera" }, { 15, "pause" }, { 16, "next" }, { 17, "back" }, { 18, "menu" }, { 19, "restart" }, { 20, "quickhelp" },
 		{ 25, "achievements" }, { 26, "statistics" }, { 28, "locked" }, { 29, "music off" }, { 30, "music on" }, { 31, "sound off" },
 		{ 32, "sound on" }, { 33, "fullscreen on" }, { 34, "fullscreen off" }, { 35, "colorblind off" }, { 36, "colorblind on" }, { 37, "zoom off" }, { 38, "zoom on" },
-		{ 39, "delete" }, { 40, "settings" }, { 43, "use" }, { 44, "create" }, { 45, "time trophy" }, { 46, "moves trophy" },
+		{ 39, "delete" }, { 40, "settings" }, { 41, "previous profile" }, { 42, "next profile" }, { 43, "use" }, { 44, "create" }, { 45, "time trophy" }, { 46, "moves trophy" },
 		{ 47, "turns trophy" }, { 48, "combi trophy" }, { 49, "tutorial highlight" }, { 50, "dim" }, { 51, "quickhelp screen" },
-		{ 52, "switch" }, { 53, "twitter" }, { 54, "facebook" }, { 55, "trophy" },
+		{ 52, "switch" }, { 53, "twitter" }, { 54, "facebook" }, { 55, "slot" },
 	};
 
 	static Material[] cellMats;
