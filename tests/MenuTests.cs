@@ -61,10 +61,7 @@ public class MenuTests
 	{
 		using (Run run = new Run())
 		{
-			string output = run.Start("desktop", PlayTests.Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; press 1_1; move 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; key Space; wait 1; press 2_1; move 2_2; release; wait 2; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; press 1_1; move 1_2; release; wait 1; press 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; " + PlayTests.Plain(3) + "screen; click back to menu; wait 3; key Escape; wait 2; key Escape; wait 2; key Escape; wait 2; click statistics; wait 2; screen");
+			string output = run.Start("desktop", PlayTests.FirstStage + "screen; click back to menu; wait 3; key Escape; wait 2; key Escape; wait 2; key Escape; wait 2; click statistics; wait 2; screen");
 			string[] s = output.Split("--- screen");
 			Assert.Contains("statistics unlocked", s[1]);
 			Assert.Contains("App launches", s[2]);

@@ -59,6 +59,12 @@ public class PlayTests
 
 	const string Cheat = "wait 4; type #cube1; click okay; wait 1; click play; wait 2; ";
 
+	/// the four levels of the first stage, each to its goal
+	public static readonly string FirstStage = Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; " + Walk1
+		+ "click next level; wait 5; key Space; wait 1; press 2_1; move 2_2; release; wait 2; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 5; "
+		+ "click next level; wait 5; press 1_1; move 1_2; release; wait 1; press 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; "
+		+ "click next level; wait 5; " + Plain(3);
+
 	[Fact]
 	public void ItemsChangeTheColourActivateTheGoalAndFreeLockedPlanes()
 	{
@@ -100,10 +106,7 @@ public class PlayTests
 	{
 		using (Run run = new Run())
 		{
-			string script = Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; " + Walk1
-				+ "click next level; wait 5; key Space; wait 1; press 2_1; move 2_2; release; wait 2; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; press 1_1; move 1_2; release; wait 1; press 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; " + Plain(3) + "click next stage; wait 5; press 1_1; move 1_2; move 1_3; move 2_3; release; wait 2; press 2_3; move 3_3; release; wait 5; "
+			string script = FirstStage + "click next stage; wait 5; press 1_1; move 1_2; move 1_3; move 2_3; release; wait 2; press 2_3; move 3_3; release; wait 5; "
 				+ "click next level; wait 5; " + Plain(3) + "screen; click next level; wait 5; " + Plain(4) + "click next level; wait 5; " + Plain(5)
 				+ "click next stage; wait 5; " + Plain(3) + "click next level; wait 5; " + Plain(3) + "screen; quit";
 			string output = run.Start("desktop", script);

@@ -11,10 +11,7 @@ public class StartsTests
 	{
 		using (Run run = new Run())
 		{
-			string w = PlayTests.Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; press 1_1; move 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; screen; "
-				+ "click next level; wait 5; key Space; wait 1; press 2_1; move 2_2; release; wait 2; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; press 1_1; move 1_2; release; wait 1; press 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; "
-				+ "click next level; wait 5; " + PlayTests.Plain(3)
+			string w = PlayTests.FirstStage.Replace("release; wait 4; click next level", "release; wait 4; screen; click next level")
 				+ "click next stage; wait 5; press 1_1; move 1_2; move 1_3; move 2_3; release; wait 2; press 2_3; move 3_3; release; wait 5; "
 				+ "click next level; wait 5; " + PlayTests.Plain(3) + "click next level; wait 5; " + PlayTests.Plain(4) + "click next level; wait 5; " + PlayTests.Plain(5);
 			for (int i = 0; i < 9; i++) w += (i % 4 == 0 ? "click next stage" : "click next level") + "; wait 5; " + PlayTests.Plain(3);
