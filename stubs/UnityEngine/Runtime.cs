@@ -154,7 +154,7 @@ namespace UnityEngine
 		public static void Save() { Write(); }
 	}
 
-	/// Web request through HttpClient (HTTP_PROXY applies); a failure gives an empty text
+	/// Web request through HttpClient (HTTP_PROXY applies); a failure gives an empty text and an error
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -165,7 +165,8 @@ namespace UnityEngine
 			this.url = url;
 			task = client.GetStringAsync(url);
 		}
-		public bool isDone { get { return task.IsCompleted; } }
+		/// waits for the answer (at most the client's timeout): the host's frames run faster than real time
+		public bool isDone { get { try { task.Wait(); } catch (AggregateException) { } return true; } }
 		public string text { get { return task.IsCompletedSuccessfully ? task.Result : string.Empty; } }
 		public void Dispose() { }
 		public string error { get { return task.IsFaulted ? task.Exception.InnerException.Message : (task.IsCanceled ? "canceled" : null); } }
