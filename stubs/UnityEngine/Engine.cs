@@ -13,10 +13,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		internal int guiDepth;
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Start(this, routine); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)Engine.Call(this, method)); }
-		public void StopAllCoroutines() { Engine.routines.RemoveAll(r => r.owner == this); }
-		public void Invoke(string method, float delay) { StartCoroutine(Engine.Later(this, method, delay)); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -25,7 +21,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -40,7 +35,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
 	}
 
 	public static class Engine
@@ -192,12 +186,6 @@ namespace UnityEngine
 			routines.Add(co);
 			Step(co);
 			return co;
-		}
-
-		internal static IEnumerator Later(MonoBehaviour m, string method, float delay)
-		{
-			yield return new WaitForSeconds(delay);
-			Call(m, method);
 		}
 
 		static void Step(Coroutine co)

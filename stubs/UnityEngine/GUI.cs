@@ -65,15 +65,7 @@ namespace UnityEngine
 		public EventType type;
 		public KeyCode keyCode;
 		public EventModifiers modifiers;
-		public char character;
 		public static Event current;
-		public bool shift { get { return (modifiers & EventModifiers.Shift) != 0; } }
-		public bool command { get { return (modifiers & EventModifiers.Command) != 0; } }
-		public bool control { get { return (modifiers & EventModifiers.Control) != 0; } }
-		public bool alt { get { return (modifiers & EventModifiers.Alt) != 0; } }
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp; } }
-		public void Use() { type = EventType.Used; }
 
 		/// "#return" is shift+Return, "%" command, "^" control, "&" alt
 		public static Event KeyboardEvent(string key)
@@ -108,15 +100,12 @@ namespace UnityEngine
 	public static class GUIUtility
 	{
 		public static Vector2 ScreenToGUIPoint(Vector2 p) { return p - GUI.Offset; }
-		public static Vector2 GUIToScreenPoint(Vector2 p) { return p + GUI.Offset; }
-		public static int hotControl, keyboardControl;
 	}
 
 	public static class GUI
 	{
-		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+		public static Color color = Color.white;
 		public static bool enabled = true;
-		public static bool changed;
 		static GUISkin _skin = new GUISkin();
 		public static GUISkin skin { get { return _skin; } set { _skin = value ?? new GUISkin(); } }
 		internal static MonoBehaviour Owner;
@@ -214,7 +203,6 @@ namespace UnityEngine
 
 		public static void SetNextControlName(string name) { nextName = name; }
 		public static void FocusControl(string name) { focused = name; }
-		public static string GetNameOfFocusedControl() { return focused ?? string.Empty; }
 
 		public static string TextField(Rect r, string text) { return TextField(r, text, 1000); }
 		public static string TextField(Rect r, string text, int max)
@@ -308,8 +296,6 @@ namespace UnityEngine
 		public static string TextField(string text, params GUILayoutOption[] o) { return GUI.TextField(Next(null, text), text); }
 		public static string TextField(string text, int max, params GUILayoutOption[] o) { return GUI.TextField(Next(null, text), text, max); }
 		public static string TextField(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.TextField(Next(s, text), text); }
-		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 	}
 }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string _name;
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags;
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -31,10 +30,7 @@ namespace UnityEngine
 		}
 		public static void Destroy(Object o) { if (o) Engine.Destroy(o); }
 		public static void DestroyImmediate(Object o) { if (o) Engine.Destroy(o); }
-		public static void DontDestroyOnLoad(Object o) { }
 	}
-
-	public enum HideFlags { None, HideInHierarchy, HideInInspector, DontSave, NotEditable, HideAndDontSave }
 
 	public sealed class GameObject : Object
 	{
@@ -43,7 +39,6 @@ namespace UnityEngine
 		internal bool awakened;
 		internal int activatedFrame = -1;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -72,8 +67,6 @@ namespace UnityEngine
 				if (value) Engine.Activated(this); else Engine.Deactivated(this);
 			}
 		}
-		public bool activeSelf { get { return _active; } }
-		public void SetActive(bool value) { active = value; }
 		public void SetActiveRecursively(bool value)
 		{
 			active = value;
@@ -145,7 +138,6 @@ namespace UnityEngine
 		public Collider collider { get { return gameObject.collider; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public AudioSource audio { get { return gameObject.audio; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(string t) { return gameObject.GetComponent(t); }
@@ -199,7 +191,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject g, Transform parent, Dictionary<object, object> map)
 		{
 			GameObject c = new GameObject(g.name, false);
-			c.layer = g.layer; c.tag = g.tag;
+			c.layer = g.layer;
 			c._active = g._active;
 			map[g] = c;
 			foreach (Component comp in g.components)
@@ -272,5 +264,4 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 }

@@ -6,13 +6,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fov = 60;
-		public float fieldOfView { get { return fov; } set { fov = value; } }
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public float depth, nearClipPlane = 0.3f, farClipPlane = 1000;
-		public Color backgroundColor;
-		public bool orthographic;
-		public int cullingMask = -1;
-		public static Camera main;
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 

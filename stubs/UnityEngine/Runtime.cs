@@ -12,9 +12,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = 1f / 30f;
 		public static float time;
-		public static float timeScale = 1;
-		public static float realtimeSinceStartup { get { return time; } }
-		public static int frameCount { get { return Engine.FrameCount; } }
 	}
 
 	public static class Debug
@@ -58,8 +55,6 @@ namespace UnityEngine
 		/// The key of this frame with its modifiers, as Event.current carries it in OnGUI
 		public static Event KeyEvent;
 		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int i) { return new Touch(); }
-		public static bool anyKeyDown { get { return keys.Count > prevKeys.Count; } }
 
 		public static void SetMouseButton(int b, bool down) { buttons[b] = down; }
 		public static void SetKey(KeyCode k, bool down) { if (down) keys.Add(k); else keys.Remove(k); }
@@ -78,7 +73,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return !buttons[b] && prevButtons[b]; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keys.Contains(k) && !prevKeys.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return !keys.Contains(k) && prevKeys.Contains(k); }
 		public static float GetAxis(string axis) { return axis == "Mouse ScrollWheel" ? Scroll : 0; }
 	}
 
@@ -92,23 +86,17 @@ namespace UnityEngine
 		public static int width = 1024, height = 768;
 		public static bool fullScreen;
 		public static Resolution[] resolutions = new Resolution[] { new Resolution { width = 1024, height = 768 } };
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 		public static void SetResolution(int w, int h, bool full, int refresh) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full) { SetResolution(w, h, full, 0); }
 	}
-
-	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, IPhonePlayer }
 
 	public static class Application
 	{
 		public static string dataPath = ".";
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform = RuntimePlatform.OSXPlayer;
-		public static int loadedLevel;
 		public static void Quit() { Engine.Quit(); }
 		public static void CancelQuit() { Engine.QuitCancelled = true; }
 		public static void OpenURL(string url) { Console.WriteLine("open url: " + url); }
-		public static void LoadLevel(int i) { loadedLevel = i; Engine.LoadLevel(i); }
+		public static void LoadLevel(int i) { Engine.LoadLevel(i); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int i) { return Engine.LoadAdditive(i); }
 	}
 
@@ -145,13 +133,7 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int def) { string v; int r; return Prefs.TryGetValue(key, out v) && int.TryParse(v, out r) ? r : def; }
 		public static void SetInt(string key, int value) { Prefs[key] = value.ToString(); Write(); }
-		public static string GetString(string key) { string v; return Prefs.TryGetValue(key, out v) ? v : string.Empty; }
-		public static void SetString(string key, string value) { Prefs[key] = value; Write(); }
-		public static float GetFloat(string key) { string v; float r; return Prefs.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) ? r : 0; }
-		public static void SetFloat(string key, float value) { Prefs[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); Write(); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); Write(); }
 		public static void DeleteAll() { Prefs.Clear(); Write(); }
-		public static void Save() { Write(); }
 	}
 
 	/// Web request through HttpClient (HTTP_PROXY applies); a failure gives an empty text and an error
@@ -200,11 +182,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool playOnAwake, loop, mute;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public bool playOnAwake;
+		public bool playing;
+		public void Play() { playing = true; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volume) { }
 	}
@@ -225,19 +207,13 @@ namespace UnityEngine
 		public Texture mainTexture;
 		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 		public Material() { }
-		public Material(Material m) { color = m.color; mainTexture = m.mainTexture; name = m.name; }
 		public void SetTextureScale(string prop, Vector2 scale) { scales[prop] = scale; }
-		public Vector2 GetTextureScale(string prop) { Vector2 v; return scales.TryGetValue(prop, out v) ? v : new Vector2(1, 1); }
-		public void SetColor(string prop, Color c) { color = c; }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] sharedMaterials { get { return new Material[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -254,11 +230,5 @@ namespace UnityEngine
 	{
 		public string text = string.Empty;
 		public Material material;
-	}
-	public class GUITexture : GUIElement
-	{
-		public Texture texture;
-		public Color color = Color.white;
-		public Rect pixelInset;
 	}
 }

@@ -26,15 +26,7 @@ namespace UnityEngine
 				localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
 			}
 		}
-		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public Transform Find(string n)
-		{
-			foreach (Transform c in children) if (c.name == n) return c;
-			return null;
-		}
 
 		Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
 
@@ -51,8 +43,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -66,7 +56,6 @@ namespace UnityEngine
 			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public Vector3 InverseTransformVector(Vector3 d) { return InverseTransformPoint(d) - InverseTransformPoint(Vector3.zero); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -77,8 +66,5 @@ namespace UnityEngine
 		}
 		/// The old form: turns about an axis through its own position, by radians
 		public void RotateAround(Vector3 axis, float radians) { rotation = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, axis) * rotation; }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Translate(Vector3 d) { localPosition += d; }
-		public void LookAt(Vector3 p) { rotation = Quaternion.LookRotation(p - position); }
 	}
 }
