@@ -179,4 +179,69 @@ public class RuleTests
 		Assert.True(CellMarker.MovementGrid.Contains(At(cube, 1, 2)));
 		Assert.Equal(1, CellMarker.MovementGrid.Count);
 	}
+
+	/// completes the current level with this score, as Game does after the player reached the goal
+	static void Complete(Game game, int time, int moves, int turns)
+	{
+		ProfileTools.current_Level_Time = time;
+		ProfileTools.current_Level_Moves = moves;
+		ProfileTools.current_Level_Turns = turns;
+		game.CompleteLevel();
+	}
+
+	[Fact]
+	public void ACompletedLevelScoresEarnsTrophiesAndUnlocks()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "cubetastic-rules-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Settings.Path = dir + "/";
+		Challenge standard = Challenges(false)[0];
+		Engine.Building = true;
+		GameObject g = new GameObject("rules");
+		Game game = g.AddComponent<Game>();
+		Menu.Current = g.AddComponent<Menu>();
+		App.Current = g.AddComponent<DesktopApp>();
+		Engine.Building = false;
+		Game.Current = game;
+		Profile.Reset(false);
+		Game.isQuickgameMode = false;
+		Game.CurrentStage = standard.Stages[0];
+		Game.CurrentLevel = standard.Stages[0].levels[0];
+
+		Complete(game, 30, 10, 2);
+		Assert.True(Game.Result_NewBestScore);
+		Assert.Equal(new[] { "next level unlocked" }, Menu.LevelCompleteMessages.ToArray());
+		Assert.Equal(2, standard.Stages[0].LevelsUnlocked);
+		Assert.Equal(10, Profile.Current.stats_All_Moves);
+
+		Complete(game, 40, 12, 3);
+		Assert.False(Game.Result_NewBestScore);
+		Assert.Empty(Menu.LevelCompleteMessages);
+		Assert.Equal(10, Game.CurrentLevel.bestScore.moves);
+		Assert.Equal(12, Game.CurrentLevel.lastScore.moves);
+
+		Complete(game, 20, 8, 1);
+		Assert.True(Game.Result_NewBestScore);
+		Assert.Equal(new object[] { "trophy earned: beat-the-clock trophy", "achievements unlocked", "trophy earned: movement trophy",
+			"trophy earned: combination trophy", "trophy earned: triple trophy" }, Menu.LevelCompleteMessages.ToArray());
+		Assert.Equal(new[] { 1, 1, 1, 1 }, Game.CurrentLevel.trophies);
+		Assert.Equal(new[] { 1, 1, 1, 1 }, standard.stats_Trophies);
+		Assert.Equal(3, Game.CurrentLevel.completedCount);
+
+		Game.CurrentLevel = standard.Stages[0].levels[1];
+		Complete(game, 30, 10, 2);
+		Assert.Contains("stage 2 unlocked: switches", Menu.LevelCompleteMessages.ToArray());
+		Assert.Equal(2, standard.StagesUnlocked);
+		Assert.Equal(1, standard.Stages[1].LevelsUnlocked);
+
+		App.IsLiteEdition = true;
+		standard.Stages[1].LevelsUnlocked = 17;
+		standard.Refresh();
+		Game.CurrentLevel = standard.Stages[0].levels[2];
+		Complete(game, 30, 10, 2);
+		Assert.DoesNotContain("next level unlocked", Menu.LevelCompleteMessages.ToArray());
+		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
+		App.IsLiteEdition = false;
+		Directory.Delete(dir, true);
+	}
 }
