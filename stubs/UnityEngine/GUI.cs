@@ -8,7 +8,6 @@ namespace UnityEngine
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 	public enum TextClipping { Overflow, Clip }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public enum EventType { MouseDown, MouseUp, MouseMove, MouseDrag, KeyDown, KeyUp, ScrollWheel, Repaint, Layout, Used }
 	[Flags] public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8 }
 
@@ -18,34 +17,21 @@ namespace UnityEngine
 		public Color textColor = Color.white;
 	}
 
-	public class RectOffset
-	{
-		public int left, right, top, bottom;
-	}
-
 	public class GUIStyle
 	{
 		public string name = string.Empty;
 		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), onNormal = new GUIStyleState();
 		public Font font;
-		public int fontSize;
 		public TextAnchor alignment;
-		public bool wordWrap, stretchWidth = true;
+		public bool wordWrap;
 		public TextClipping clipping;
-		public FontStyle fontStyle;
 		public float fixedWidth, fixedHeight;
-		public RectOffset padding = new RectOffset(), margin = new RectOffset(), border = new RectOffset();
-		public Vector2 contentOffset;
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle s) { name = s.name; font = s.font; fontSize = s.fontSize; alignment = s.alignment; wordWrap = s.wordWrap; fixedWidth = s.fixedWidth; fixedHeight = s.fixedHeight; }
-		public static implicit operator GUIStyle(string name) { return new GUIStyle { name = name }; }
 	}
 
 	public class GUISkin : Object
 	{
-		public Font font;
 		public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle(), textField = new GUIStyle(),
-			scrollView = new GUIStyle(), verticalScrollbarThumb = new GUIStyle(), window = new GUIStyle(), toggle = new GUIStyle(), textArea = new GUIStyle();
+			scrollView = new GUIStyle(), verticalScrollbarThumb = new GUIStyle();
 	}
 
 	public class GUIContent

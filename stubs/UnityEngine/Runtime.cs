@@ -36,13 +36,7 @@ namespace UnityEngine
 		LeftAlt, RightAlt, LeftCommand, RightCommand, LeftApple = LeftCommand, RightApple = RightCommand
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public struct Touch
-	{
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
-		public int fingerId;
-	}
+	public struct Touch { }
 
 	/// Input of the frame, set by the host between frames
 	public static class Input
@@ -78,7 +72,7 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class Screen
@@ -136,22 +130,19 @@ namespace UnityEngine
 		public static void DeleteAll() { Prefs.Clear(); Write(); }
 	}
 
-	/// Web request through HttpClient (HTTP_PROXY applies); a failure gives an empty text and an error
+	/// Web request through HttpClient (HTTP_PROXY applies); a failure gives an empty text
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		Task<string> task;
-		public string url;
 		public WWW(string url)
 		{
-			this.url = url;
 			task = client.GetStringAsync(url);
 		}
 		/// waits for the answer (at most the client's timeout): the host's frames run faster than real time
 		public bool isDone { get { try { task.Wait(); } catch (AggregateException) { } return true; } }
 		public string text { get { return task.IsCompletedSuccessfully ? task.Result : string.Empty; } }
 		public void Dispose() { }
-		public string error { get { return task.IsFaulted ? task.Exception.InnerException.Message : (task.IsCanceled ? "canceled" : null); } }
 	}
 
 	public class Resources
@@ -220,9 +211,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = string.Empty;
-		public Font font;
-		public TextAnchor anchor;
-		public float characterSize = 1;
 	}
 
 	public class GUIElement : Behaviour { }
