@@ -13,13 +13,11 @@ namespace UnityEngine
 
 	public class GUIStyleState
 	{
-		public Texture2D background;
 		public Color textColor = Color.white;
 	}
 
 	public class GUIStyle
 	{
-		public string name = string.Empty;
 		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), onNormal = new GUIStyleState();
 		public Font font;
 		public TextAnchor alignment;
@@ -39,8 +37,6 @@ namespace UnityEngine
 		public string text = string.Empty;
 		public Texture image;
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
 	}
 
@@ -104,7 +100,6 @@ namespace UnityEngine
 		internal static Vector2 Offset;
 		// the control that the mouse went down on, and is released on
 		static string pressed, pressing;
-		static string nextName, focused;
 		static Dictionary<string, int> keys = new Dictionary<string, int>();
 
 		internal static void BeginFrame()
@@ -153,7 +148,6 @@ namespace UnityEngine
 		static string Text(Texture t) { return t != null ? "<" + t.name + ">" : string.Empty; }
 
 		public static void BeginGroup(Rect r) { groups.Push(Offset); Offset = new Vector2(Offset.x + r.x, Offset.y + r.y); }
-		public static void BeginGroup(Rect r, GUIStyle s) { BeginGroup(r); }
 		public static void EndGroup() { if (groups.Count > 0) Offset = groups.Pop(); }
 
 		public static void Label(Rect r, string text) { Record("label", r, text); }
@@ -162,12 +156,7 @@ namespace UnityEngine
 		public static void Label(Rect r, Texture t, GUIStyle s) { Record("label", r, Text(t)); }
 		public static void Label(Rect r, GUIContent c) { Record("label", r, Text(c)); }
 		public static void Label(Rect r, GUIContent c, GUIStyle s) { Record("label", r, Text(c)); }
-		public static void Box(Rect r, string text) { Record("box", r, text); }
 		public static void Box(Rect r, string text, GUIStyle s) { Record("box", r, text); }
-		public static void Box(Rect r, Texture t) { Record("box", r, Text(t)); }
-		public static void Box(Rect r, Texture t, GUIStyle s) { Record("box", r, Text(t)); }
-		public static void Box(Rect r, GUIContent c) { Record("box", r, Text(c)); }
-		public static void Box(Rect r, GUIContent c, GUIStyle s) { Record("box", r, Text(c)); }
 		public static void DrawTexture(Rect r, Texture t) { Record("texture", r, Text(t)); }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m) { Record("texture", r, Text(t)); }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m, bool alpha) { Record("texture", r, Text(t)); }
@@ -176,7 +165,6 @@ namespace UnityEngine
 		public static bool Button(Rect r, string text, GUIStyle s) { return Click(Record("button", r, text)); }
 		public static bool Button(Rect r, Texture t) { return Click(Record("button", r, Text(t))); }
 		public static bool Button(Rect r, Texture t, GUIStyle s) { return Click(Record("button", r, Text(t))); }
-		public static bool Button(Rect r, GUIContent c) { return Click(Record("button", r, Text(c))); }
 		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Click(Record("button", r, Text(c))); }
 
 		/// True in the frame the left button is released over the control it went down on
@@ -187,10 +175,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void SetNextControlName(string name) { nextName = name; }
-		public static void FocusControl(string name) { focused = name; }
+		public static void SetNextControlName(string name) { }
+		public static void FocusControl(string name) { }
 
-		public static string TextField(Rect r, string text) { return TextField(r, text, 1000); }
 		public static string TextField(Rect r, string text, int max)
 		{
 			Record("field", r, text);
@@ -200,7 +187,6 @@ namespace UnityEngine
 		/// Typed characters go to the text field drawn in the frame; backspace deletes
 		internal static string Type(string text, int max)
 		{
-			nextName = null;
 			foreach (char ch in Input.inputString)
 			{
 				if (ch == '\b') { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }
@@ -243,7 +229,6 @@ namespace UnityEngine
 		}
 
 		public static void BeginArea(Rect r) { groups.Push(new Group { area = r }); }
-		public static void BeginArea(Rect r, GUIStyle s) { BeginArea(r); }
 		public static void EndArea() { if (groups.Count > 0) groups.Pop(); }
 		static void Begin(bool horizontal)
 		{
@@ -269,19 +254,13 @@ namespace UnityEngine
 
 		public static void Label(string text, params GUILayoutOption[] o) { GUI.Label(Next(null, text), text); }
 		public static void Label(string text, GUIStyle s, params GUILayoutOption[] o) { GUI.Label(Next(s, text), text); }
-		public static void Label(Texture t, params GUILayoutOption[] o) { GUI.Label(Next(null, null), t); }
 		public static void Label(Texture t, GUIStyle s, params GUILayoutOption[] o) { GUI.Label(Next(s, null), t); }
-		public static void Label(GUIContent c, params GUILayoutOption[] o) { GUI.Label(Next(null, c.text), c); }
 		public static void Label(GUIContent c, GUIStyle s, params GUILayoutOption[] o) { GUI.Label(Next(s, c.text), c); }
-		public static void Box(string text, params GUILayoutOption[] o) { GUI.Box(Next(null, text), text); }
-		public static void Box(string text, GUIStyle s, params GUILayoutOption[] o) { GUI.Box(Next(s, text), text); }
-		public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Button(Next(null, text), text); }
+		public static void Box(string text, GUIStyle s, params GUILayoutOption[] o) { GUI.Box(Next(s, text), text, s); }
 		public static bool Button(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(Next(s, text), text); }
 		public static bool Button(Texture t, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(Next(s, null), t); }
-		public static bool Button(GUIContent c, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(Next(s, c.text), c); }
-		public static string TextField(string text, params GUILayoutOption[] o) { return GUI.TextField(Next(null, text), text); }
+		public static bool Button(GUIContent c, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(Next(s, c.text), c, s); }
 		public static string TextField(string text, int max, params GUILayoutOption[] o) { return GUI.TextField(Next(null, text), text, max); }
-		public static string TextField(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.TextField(Next(s, text), text); }
 	}
 }
 

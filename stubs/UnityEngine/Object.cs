@@ -21,13 +21,6 @@ namespace UnityEngine
 		public override string ToString() { return name; }
 
 		public static Object Instantiate(Object original) { return Clone.Instantiate(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Clone.Instantiate(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
-			t.position = position; t.rotation = rotation;
-			return o;
-		}
 		public static void Destroy(Object o) { if (o) Engine.Destroy(o); }
 		public static void DestroyImmediate(Object o) { if (o) Engine.Destroy(o); }
 	}
@@ -40,7 +33,6 @@ namespace UnityEngine
 		internal int activatedFrame = -1;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -50,7 +42,6 @@ namespace UnityEngine
 		internal GameObject(string name, bool register) { this.name = name; }
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -88,11 +79,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type t) { return components.FindAll(c => t.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive)
 		{
@@ -100,9 +86,6 @@ namespace UnityEngine
 			Collect(t, includeInactive, r);
 			return r.ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type t) { return GetComponentsInChildren(t, false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 		public Component GetComponentInChildren(Type t)
 		{
 			Component[] r = GetComponentsInChildren(t, false);
@@ -118,7 +101,6 @@ namespace UnityEngine
 		public void SendMessage(string method, object value, SendMessageOptions options) { Engine.Send(this, method, value, true); }
 		public void SendMessage(string method, object value) { Engine.Send(this, method, value, true); }
 		public void SendMessage(string method, SendMessageOptions options) { Engine.Send(this, method, null, false); }
-		public void SendMessage(string method) { Engine.Send(this, method, null, false); }
 
 		public static GameObject Find(string name)
 		{
@@ -139,18 +121,11 @@ namespace UnityEngine
 		public Camera camera { get { return gameObject.camera; } }
 		public AudioSource audio { get { return gameObject.audio; } }
 		public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
-		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(string t) { return gameObject.GetComponent(t); }
 		public Component[] GetComponents(Type t) { return gameObject.GetComponents(t); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return gameObject.GetComponentsInChildren(t, includeInactive); }
-		public Component[] GetComponentsInChildren(Type t) { return gameObject.GetComponentsInChildren(t, false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(false); }
 		public Component GetComponentInChildren(Type t) { return gameObject.GetComponentInChildren(t); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { gameObject.SendMessage(method, value, options); }
-		public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
 		public void SendMessage(string method, SendMessageOptions options) { gameObject.SendMessage(method, options); }
-		public void SendMessage(string method) { gameObject.SendMessage(method); }
 	}
 
 	public class Behaviour : Component

@@ -158,7 +158,6 @@ namespace UnityEngine
 
 	public static class StaticBatchingUtility
 	{
-		public static void Combine(GameObject root) { }
 		public static void Combine(GameObject[] objects, GameObject root) { }
 	}
 
@@ -171,13 +170,11 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1;
 		public bool playOnAwake;
-		public bool playing;
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
+		public void Play() { }
+		public void Stop() { }
+		public void Pause() { }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volume) { }
 	}
@@ -196,9 +193,8 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 		public Material() { }
-		public void SetTextureScale(string prop, Vector2 scale) { scales[prop] = scale; }
+		public void SetTextureScale(string prop, Vector2 scale) { }
 	}
 
 	public class Renderer : Component
@@ -214,9 +210,5 @@ namespace UnityEngine
 	}
 
 	public class GUIElement : Behaviour { }
-	public class GUIText : GUIElement
-	{
-		public string text = string.Empty;
-		public Material material;
-	}
+	public class GUIText : GUIElement { }
 }

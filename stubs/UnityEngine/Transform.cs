@@ -1,10 +1,9 @@
 // Stand-in for Unity's UnityEngine (not Unity's code): the transform hierarchy and its math.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal List<Transform> children = new List<Transform>();
@@ -26,7 +25,6 @@ namespace UnityEngine
 				localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
 			}
 		}
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
 
@@ -58,12 +56,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformVector(Vector3 d) { return InverseTransformPoint(d) - InverseTransformPoint(Vector3.zero); }
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		/// The old form: turns about an axis through its own position, by radians
 		public void RotateAround(Vector3 axis, float radians) { rotation = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, axis) * rotation; }
 	}
