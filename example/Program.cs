@@ -107,7 +107,7 @@ static class Program
 			Vector3 e = g.transform.eulerAngles;
 			Console.WriteLine(string.Format("camera  yaw {0:0} pitch {1:0}", e.y, e.x > 180 ? e.x - 360 : e.x));
 		}
-		if (Game.Cube != null && Game.Cube.TopBlockSides[0] != null) PrintCube(Game.Cube);
+		if (Game.Cube != null && Game.Cube.TopBlockSides != null && Game.Cube.topCells.All(c => c.TopSide != null)) PrintCube(Game.Cube);
 		Console.WriteLine("---");
 	}
 

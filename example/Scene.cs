@@ -69,7 +69,7 @@ public static class Scene
 		else
 		{
 			DesktopApp d = g.AddComponent<DesktopApp>();
-			d.isAppStoreVersion = Environment.GetEnvironmentVariable("CUBETASTIC_APPSTORE") == "1";
+			d.isAppStoreVersion = app == "appstore";
 			a = d;
 		}
 		a.platform = app == "ipad" ? Platform.iPad : app.StartsWith("iphone") ? Platform.iPhone
@@ -190,7 +190,7 @@ public static class Scene
 		cc.CameraOrbit = orbit.transform;
 		cc.CameraTilt = tilt.transform;
 		cc.BackgroundPlane = Rend(Go("Background", rig.transform, new Vector3(0, -50, 0)), Mat("background", Color.white));
-		GameObject top = Go("Input Top", rig.transform, new Vector3(0, 0.5f, 0));
+		GameObject top = Go("Input Top", rig.transform, Vector3.zero);
 		top.layer = 2;
 		cc.InputPlane_Top = Box(top, new Vector3(100, 0.01f, 100));
 		GameObject other = Go("Input Other", rig.transform, Vector3.zero);
@@ -199,7 +199,7 @@ public static class Scene
 		cc.InputPlane_Other.size = new Vector3(100, 0.01f, 100);
 		cc.BackgroundArrows = Go("Arrows", rig.transform, Vector3.zero).transform;
 		cc.BackgroundArrows_Material = Mat("arrows", Color.white);
-		cc.centerOffsets = new float[] { 1, 1.5f, 2 };
+		cc.centerOffsets = new float[] { 1.5f, 2, 2.5f };
 		cc.cameraZOffsets = new float[] { 10, 12, 14 };
 		return g;
 	}
@@ -308,8 +308,8 @@ public static class Scene
 		CubePlane[] planesX = new CubePlane[n], planesY = new CubePlane[n];
 		for (int i = 0; i < n; i++)
 		{
-			planesX[i] = Plane(g, cube, PlaneType.PlaneX, i + 1, new Vector3(i + 1 - offset, -(n - 1) / 2f, 0));
-			planesY[i] = Plane(g, cube, PlaneType.PlaneY, i + 1, new Vector3(0, -(n - 1) / 2f, i + 1 - offset));
+			planesX[i] = Plane(g, cube, PlaneType.PlaneX, i + 1, new Vector3(i + 1 - offset, -n / 2f, 0));
+			planesY[i] = Plane(g, cube, PlaneType.PlaneY, i + 1, new Vector3(0, -n / 2f, i + 1 - offset));
 		}
 
 		for (int x = 1; x <= n; x++)
@@ -324,7 +324,7 @@ public static class Scene
 		for (int x = 1; x <= n; x++)
 			for (int y = 1; y <= n; y++)
 			{
-				CellMarker cell = Cell(g, cube, x + "_" + y, new Vector3(x - offset, 0.5f, y - offset), Vector3.zero, new Vector3(1, 0.1f, 1));
+				CellMarker cell = Cell(g, cube, x + "_" + y, new Vector3(x - offset, 0, y - offset), Vector3.zero, new Vector3(1, 0.1f, 1));
 				cell.rotate = RotationDirection.XY;
 				cell.planeX = planesX[x - 1];
 				cell.planeY = planesY[y - 1];
@@ -350,10 +350,10 @@ public static class Scene
 		for (int i = 1; i <= n; i++)
 		{
 			float p = i - offset;
-			sides.Add(SideCell(g, cube, "side x- " + i, new Vector3(-edge, 0, p), 180, null, planesY[i - 1]));
-			sides.Add(SideCell(g, cube, "side x+ " + i, new Vector3(edge, 0, p), 0, null, planesY[i - 1]));
-			sides.Add(SideCell(g, cube, "side z- " + i, new Vector3(p, 0, -edge), 90, planesX[i - 1], null));
-			sides.Add(SideCell(g, cube, "side z+ " + i, new Vector3(p, 0, edge), 270, planesX[i - 1], null));
+			sides.Add(SideCell(g, cube, "side x- " + i, new Vector3(-edge, -0.5f, p), 180, null, planesY[i - 1]));
+			sides.Add(SideCell(g, cube, "side x+ " + i, new Vector3(edge, -0.5f, p), 0, null, planesY[i - 1]));
+			sides.Add(SideCell(g, cube, "side z- " + i, new Vector3(p, -0.5f, -edge), 90, planesX[i - 1], null));
+			sides.Add(SideCell(g, cube, "side z+ " + i, new Vector3(p, -0.5f, edge), 270, planesX[i - 1], null));
 		}
 		cube.sideCells = sides.ToArray();
 		return g;
@@ -378,7 +378,7 @@ public static class Scene
 
 	static void Block(GameObject level, CubeLevel cube, int x, int y, int h, char top, Material neutral)
 	{
-		GameObject g = Go("block " + x + "_" + y + "_" + h, level.transform, new Vector3(x - cube.OffsetX, 1 - h, y - cube.OffsetY));
+		GameObject g = Go("block " + x + "_" + y + "_" + h, level.transform, new Vector3(x - cube.OffsetX, 0.5f - h, y - cube.OffsetY));
 		CubeBlock b = g.AddComponent<CubeBlock>();
 		b.ParentCube = cube;
 		b.BlockSides = new CubeBlockSide[6];
@@ -463,7 +463,7 @@ public static class Scene
 		if (app == "beta" || app == "appstore")
 		{
 			Engine.Scenes[0] = () => new[] { Bootstrap(app) };
-			Engine.Scenes[1] = () => new[] { App("desktop") };
+			Engine.Scenes[1] = () => new[] { App(app) };
 		}
 		else if (app == "iphone-select")
 		{

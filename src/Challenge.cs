@@ -362,6 +362,7 @@ public class Challenge : MonoBehaviour {
 		StagesUnlocked = 1;
 		
 		Stages[0].LevelsUnlocked = 1;
+		Refresh();
 	}
 	
 	/// <summary>

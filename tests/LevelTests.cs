@@ -84,5 +84,11 @@ public class LevelTests
 			Assert.Equal(1, GamePrefs.GetInt("stats_quickgames_completed"));
 			Assert.Equal(1, GamePrefs.GetInt("qg_s1_l1_completed"));
 		}
+		using (Run run = new Run())
+		{
+			string output = run.Start("desktop --seed 3", Cheat + "click <challenge2>; wait 1; click 5x5x5; wait 1; click 2 colors; frames 10; screen; wait 6; press 1_1; move 1_2; release; wait 2; screen");
+			Assert.DoesNotContain("Exception", output);
+			Assert.Contains("1 Moves - 0 Turns", output.Split("--- screen")[2]);
+		}
 	}
 }

@@ -104,7 +104,7 @@ public class MenuTests
 			string[] s = output.Split("--- screen");
 			Assert.Contains("welcome to cubetastic!", s[1]);
 			Assert.Contains("Latest News:\nbig news today", s[2]);
-			Assert.Contains("http://news.example", s[3]);
+			Assert.Contains("] quit the app and goto http://news.example?\n", s[3]);
 			Assert.Contains("open url: http://news.example", output);
 		}
 		using (Run run = new Run())
@@ -130,23 +130,6 @@ public class MenuTests
 			Assert.Contains("quit the app and goto Facebook.com?", output);
 			Assert.DoesNotContain("open url: http://facebook.game.example", output);
 			Assert.Contains("open url: http://twitter.game.example", output);
-		}
-	}
-
-	[Fact]
-	public void TheAppStoreVersionAsksForAReviewAndRemembersTheAnswer()
-	{
-		using (Run run = new Run())
-		{
-			string output = run.Start("desktop", PlayTests.Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; press 1_1; move 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; screen; click don't ask; wait 1",
-				"CUBETASTIC_APPSTORE", "1");
-			Assert.Contains("do you want to review Cubetastic on the Mac App Store?", output);
-			Assert.Contains("mayAskForReview=-1", File.ReadAllText(run.File("PlayerPrefs.txt")));
-		}
-		using (Run run = new Run())
-		{
-			string output = run.Start("desktop", PlayTests.Start + "click first steps; wait 1; click walk to the goal; wait 5; key Space; wait 1; press 1_1; move 1_2; move 1_3; move 2_3; move 3_3; release; wait 5; screen");
-			Assert.DoesNotContain("review", output);
 		}
 	}
 

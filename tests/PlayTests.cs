@@ -31,20 +31,23 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void TurningARowCountsAndAPlaneHoldingThePlayerRefuses()
+	public void TurningARowCountsFourTurnsRestoreItAndAPlaneHoldingThePlayerRefuses()
 	{
 		using (Run run = new Run())
 		{
-			string output = run.Start("desktop", Start + Level1 + Walk1 + "click next level; wait 4; key Space; wait 1; press 1_2; move 1_3; release; wait 1; screen; press 2_1; move 2_2; release; wait 2; screen; press side z- 2; move 2_1; release; wait 2; screen; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 4; screen; click back to menu; wait 3; screen");
+			string turn = "press 3_1; move 3_2; release; wait 2; ";
+			string output = run.Start("desktop", Start + Level1 + turn + turn + turn + turn + "screen; " + Walk1 + "click next level; wait 4; key Space; wait 1; press 1_2; move 1_3; release; wait 1; screen; press 2_1; move 2_2; release; wait 2; screen; press side z- 2; move 2_1; release; wait 2; screen; press 1_1; move 2_1; move 3_1; move 3_2; move 3_3; release; wait 4; screen; click back to menu; wait 3; screen");
 			string[] s = output.Split("--- screen");
-			Assert.Contains("0 Moves - 0 Turns", s[3]);
-			Assert.Contains("0 Moves - 1 Turns", s[4]);
-			Assert.Contains("0 Moves - 2 Turns", s[5]);
-			Assert.Contains("level complete", s[6]);
-			Assert.Contains("Moves: 4x  -  Turns: 2x", s[6]);
-			Assert.Contains("stage 2 unlocked: switches", s[6]);
-			Assert.Contains("change colours", s[7]);
-			Assert.DoesNotContain("stage 2 - locked", s[7]);
+			Assert.Contains("0 Moves - 4 Turns", s[3]);
+			Assert.Contains("cube    11G", s[3]);
+			Assert.Contains("0 Moves - 0 Turns", s[4]);
+			Assert.Contains("0 Moves - 1 Turns", s[5]);
+			Assert.Contains("0 Moves - 2 Turns", s[6]);
+			Assert.Contains("level complete", s[7]);
+			Assert.Contains("Moves: 4x  -  Turns: 2x", s[7]);
+			Assert.Contains("stage 2 unlocked: switches", s[7]);
+			Assert.Contains("change colours", s[8]);
+			Assert.DoesNotContain("stage 2 - locked", s[8]);
 		}
 	}
 
@@ -126,13 +129,35 @@ public class PlayTests
 	{
 		using (Run run = new Run())
 		{
-			string all = run.Start("desktop", Cheat + "click <challenge0>; wait 1; screen");
-			Assert.DoesNotContain("locked", all.Split("--- screen")[1]);
+			string all = run.Start("desktop", Cheat + "click <challenge0>; wait 1; click more cubes 5; wait 1; screen");
+			Assert.DoesNotContain("locked", all);
+			Assert.Contains("level 5.4", all);
 		}
 		using (Run run = new Run())
 		{
 			string finished = run.Start("desktop", "wait 4; type #cube3; click okay; wait 1; click play; wait 2; screen");
 			Assert.Contains("20/20 levels and 5/5 stages complete", finished);
+		}
+	}
+
+	[Fact]
+	public void CompletingTheLastLevelsOfAllChallengesReturnsToTheChallengeList()
+	{
+		using (Run run = new Run())
+		{
+			string w = "wait 4; type #cube2; click okay; wait 1; click play; wait 2; click <challenge0>; wait 1; ";
+			foreach (string[] l in new[] { new[] { "first steps", "a short way", "3" }, new[] { "switches", "a longer way", "5" },
+				new[] { "more cubes 3", "level 3.4", "3" }, new[] { "more cubes 4", "level 4.4", "3" }, new[] { "more cubes 5", "level 5.4", "3" } })
+				w += "click " + l[0] + "; wait 1; click " + l[1] + "; wait 5; " + Plain(int.Parse(l[2])) + "screen; click back to menu; wait 3; click <back>; wait 1; ";
+			string output = run.Start("desktop", w + "click <back>; wait 1; click <challenge1>; wait 1; click hover; wait 1; click special 4; wait 5; " + Plain(3)
+				+ "click continue to menu; wait 4; screen");
+			string[] s = output.Split("--- screen");
+			Assert.DoesNotContain("Exception", output);
+			Assert.Contains("level complete", s[5]);
+			Assert.DoesNotContain("next stage", s[5]);
+			Assert.Contains("You have completed all the standard and the special challenges!", s[6]);
+			Assert.Contains("label   [512 0 512x68] Pick a Game Mode", s[6]);
+			Assert.Contains("button  [512 700 68x68] <back>", s[6]);
 		}
 	}
 

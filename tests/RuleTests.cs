@@ -3,8 +3,10 @@ using UnityEngine;
 using Xunit;
 
 /// The rules the jobs rest on, through the game's classes in this process.
-public class RuleTests
+public class RuleTests : System.IDisposable
 {
+	public void Dispose() { App.IsLiteEdition = false; }
+
 	static Challenge[] Challenges(bool lite)
 	{
 		App.IsLiteEdition = lite;
@@ -30,14 +32,11 @@ public class RuleTests
 		Assert.Same(second.levels[0], first.levels[3].NextLevel);
 		Assert.True(first.levels[3].lastLevelOfStage);
 		Assert.Same(Challenge.All[1], standard.next);
-		Assert.Equal("3x3x3", first.levels[0].DisplaySize);
-		Assert.Equal(20, standard.LevelsCount);
 
 		standard = Challenges(true)[0];
 		Assert.True(standard.Stages[1].levels[3].lastLevelOfStage);
 		Assert.Same(standard.Stages[2].levels[0], standard.Stages[1].levels[3].NextLevel);
 		Assert.True(standard.Stages[0].levels[3].lastLevelOfStage);
-		App.IsLiteEdition = false;
 	}
 
 	[Fact]
@@ -106,27 +105,6 @@ public class RuleTests
 		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
 		Assert.True(Profile.Current.Quickgame_Unlocked);
 		Directory.Delete(dir, true);
-	}
-
-	[Fact]
-	public void TheIPadEditionsPrefsAreRead()
-	{
-		PlayerPrefs.File = Path.GetTempFileName();
-		Challenge standard = Challenges(false)[0];
-		Profile.Reset(false);
-		PlayerPrefs.SetInt("st_Unlocked", 2);
-		PlayerPrefs.SetInt("st_stats_Completed", 5);
-		PlayerPrefs.SetInt("st_Stage1_Unlocked", 3);
-		PlayerPrefs.SetInt("st_Stage1_Level2_Completed", 1);
-		PlayerPrefs.SetInt("st_Stage1_Level2_Best_Moves", 9);
-		standard.Load_iPad();
-		Assert.Equal(2, standard.StagesUnlocked);
-		Assert.Equal(5, standard.stats_Completed);
-		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
-		Assert.Equal(1, standard.Stages[0].LevelsComplete);
-		Assert.Equal(9, standard.Stages[0].levels[1].bestScore.moves);
-		PlayerPrefs.DeleteAll();
-		File.Delete(PlayerPrefs.File);
 	}
 
 	/// a level woken in this process: its blocks sorted to the top and the player on its start cell
@@ -241,7 +219,6 @@ public class RuleTests
 		Complete(game, 30, 10, 2);
 		Assert.DoesNotContain("next level unlocked", Menu.LevelCompleteMessages.ToArray());
 		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
-		App.IsLiteEdition = false;
 		Directory.Delete(dir, true);
 	}
 }

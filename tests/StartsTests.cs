@@ -15,7 +15,9 @@ public class StartsTests
 				+ "click next stage; wait 5; press 1_1; move 1_2; move 1_3; move 2_3; release; wait 2; press 2_3; move 3_3; release; wait 5; "
 				+ "click next level; wait 5; " + PlayTests.Plain(3) + "click next level; wait 5; " + PlayTests.Plain(4) + "click next level; wait 5; " + PlayTests.Plain(5);
 			for (int i = 0; i < 9; i++) w += (i % 4 == 0 ? "click next stage" : "click next level") + "; wait 5; " + PlayTests.Plain(3);
-			string output = run.Start("lite", w + "screen; click back to menu; wait 3; key Escape; wait 2; key Escape; wait 2; key Escape; wait 2; screen; clickat 400 48; wait 1");
+			string output = run.Start("lite", "wait 4; type Bob; click okay; wait 1; screen; click quit; wait 3");
+			Assert.Contains("label   [0 0 48x48] 16", output);
+			output = run.Start("lite", w.Replace("type Bob; click okay; ", "") + "screen; click back to menu; wait 3; key Escape; wait 2; key Escape; wait 2; key Escape; wait 2; screen; clickat 400 48; wait 1");
 			string[] s = output.Split("--- screen");
 			Assert.Contains("levels left to unlock: 15", s[1]);
 			Assert.Contains("no more free levels to unlock", s[2]);
@@ -28,13 +30,14 @@ public class StartsTests
 	[Fact]
 	public void TheFullVersionButtonLeavesFullscreenFirst()
 	{
-		using (Run run = new Run())
-		{
-			string output = run.Start("lite", "wait 4; type Bob; click okay; wait 1; clickat 400 48; wait 1; click <settings>; wait 1; screen",
-				"CUBETASTIC_PLATFORM", "windows", "CUBETASTIC_SCREEN", "1280x1024");
-			Assert.Contains("open url: http://itunes.apple.com/app/cubetastic/id413716467", output);
-			Assert.Contains("fullscreen off", output);
-		}
+		foreach (string platform in new[] { "windows", "mac" })
+			using (Run run = new Run())
+			{
+				string output = run.Start("lite", "wait 4; type Bob; click okay; wait 1; clickat 400 48; wait 1; click <settings>; wait 1; screen",
+					"CUBETASTIC_PLATFORM", platform, "CUBETASTIC_SCREEN", "1280x1024");
+				Assert.Contains("open url: http://itunes.apple.com/app/cubetastic/id413716467", output);
+				Assert.Contains("fullscreen off", output);
+			}
 	}
 
 	[Fact]
@@ -85,15 +88,18 @@ public class StartsTests
 	}
 
 	[Fact]
-	public void TheOlderIPhoneTogglesTheZoom()
+	public void TheOlderIPhoneGoesBackAndTogglesTheZoom()
 	{
 		using (Run run = new Run())
 		{
-			string output = run.Start("iphone-sd", Level1 + "click tap here to continue; wait 1; screen; click <zoom off>; wait 1; screen; click <pause>; wait 2; screen");
+			string output = run.Start("iphone-sd", Level1.Replace("click walk to the goal", "click <back>; wait 1; screen; click first steps; wait 1; click walk to the goal")
+				+ "click tap here to continue; wait 1; screen; click <zoom off>; wait 1; screen; click <pause>; wait 2; screen");
 			string[] s = output.Split("--- screen 480x320");
-			Assert.Contains("<zoom off>", s[1]);
-			Assert.Contains("<zoom on>", s[2]);
-			Assert.Contains("game paused", s[3]);
+			Assert.Contains("label   [160 0 320x32] standard challenge", s[1]);
+			Assert.Contains("button  [160 288 32x32] <back>", s[1]);
+			Assert.Contains("<zoom off>", s[2]);
+			Assert.Contains("<zoom on>", s[3]);
+			Assert.Contains("game paused", s[4]);
 		}
 	}
 
@@ -126,8 +132,9 @@ public class StartsTests
 	{
 		using (Run run = new Run())
 		{
-			Assert.Contains("--- screen 960x640", run.Start("iphone-select", "wait 4; screen"));
-			Assert.Contains("iPhone4 or newer", run.Start("iphone-select", "wait 4; screen"));
+			string output = run.Start("iphone-select", "wait 4; screen");
+			Assert.Contains("iPhone4 or newer", output);
+			Assert.Contains("label   [866 2 96x24] v1.02.00", output);
 		}
 		using (Run run = new Run())
 		{

@@ -110,11 +110,6 @@ public class Game : MonoBehaviour
 		Menu.Hide();
 		ProfileTools.Event_StartGame();
 		Cube.StartGame();
-		if (isQuickgameMode) Cube.StartCoroutine(Cube.RandomizePlanes());
-		
-		ActorPlayer.X = Cube.PlayerStartX;
-		ActorPlayer.Y = Cube.PlayerStartY;
-		player = (GameObject)Instantiate(AppAssets.Active.Player);
 		
 		LastLevelHadTutorials = Cube.hasTutorials;
 		DeviceSpecificHUD.TutorialID = 0;
@@ -131,6 +126,11 @@ public class Game : MonoBehaviour
 		CubeLevel cube = Cube;
 		State = GameState.PreGame;
 		DeviceSpecificHUD.ShowStageName = true;
+		
+		if (isQuickgameMode) yield return cube.StartCoroutine(cube.RandomizePlanes());
+		ActorPlayer.X = cube.PlayerStartX;
+		ActorPlayer.Y = cube.PlayerStartY;
+		player = (GameObject)Instantiate(AppAssets.Active.Player);
 		
 		while (Menu.ShowOverlay) yield return null;
 		CameraControl.SetLevelCameraToVisible();

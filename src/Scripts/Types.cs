@@ -1,10 +1,10 @@
 /// Small enums and constants the scripts share.
 
-public enum MenuState { hidden = -1, Main, Profiles, Challenges, Stages, Levels, Quickgame, Statistics, Achievements, Transition, Game_Paused, Game_Complete }
+public enum MenuState { hidden = -1, Main, Challenges, Stages, Levels, Profiles, Quickgame, Statistics, Achievements, Transition, Game_Paused, Game_Complete }
 
 public enum GameState { Menu, Starting, PreGame, Running, Finished }
 
-public enum Platform { Mac_OSX, macOS, Desktop_Windows, WebPlayer, WebGL, MacDashboard, MacWidgets, OSXDashboardPlayer, PCDashboard, PCWidgets, iPhone5G, iPhone, iPad, iOS }
+public enum Platform { Mac_OSX, macOS = Mac_OSX, Desktop_Windows, WebPlayer, WebGL, MacDashboard, MacWidgets, OSXDashboardPlayer, PCDashboard, PCWidgets, iPhone5G, iPhone, iPad, iOS }
 
 public enum Sound { Click, MoveTap, Error, Item, Trigger, Goal, Unlock }
 

@@ -603,7 +603,7 @@ public class iPhoneHDSpecificMenu : DeviceSpecificMenu
 						Menu.ContinueToNextLevel();
 					}
 				}
-				else if (!Game.CurrentStage.NextStage.locked)
+				else if (Game.CurrentStage.NextStage != null && !Game.CurrentStage.NextStage.locked)
 				{
 					r_Game_Completed.y = Menu.ScreenHeight - (HUD.k_ButtonGap + HUD.k_ButtonHeight);
 					r_Game_Completed.x = Menu.WindowX;

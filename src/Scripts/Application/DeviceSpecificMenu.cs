@@ -1390,7 +1390,7 @@ public class DeviceSpecificMenu
 					}
 					
 				}
-				else if (!Game.CurrentStage.NextStage.locked)
+				else if (Game.CurrentStage.NextStage != null && !Game.CurrentStage.NextStage.locked)
 				{
 					r_Game_Completed.y = Menu.ScreenHeight - HUD.k_ButtonHeight - HUD.k_ButtonGap;
 					r_Game_Completed.x = Menu.WindowX;

@@ -314,7 +314,7 @@ public static class Settings {
 	
 	public static void ProcessNewsClick() {
 		if (NewsClickAction == "url") {
-			App.Current.VisitWebsite(NewsHasUrl, "quit the app and goto "+ NewsHasUrl +"?");
+			App.Current.VisitWebsite(NewsHasUrl, NewsHasUrl);
 		} else if (NewsClickAction == "run_appstore") {
 			if (Fullscreen)
 				Fullscreen = false;

@@ -661,7 +661,7 @@ public class iPhoneSDSpecificMenu : iPhoneHDSpecificMenu
                         Menu.ContinueToNextLevel();
                     }
                 }
-                else if (!Game.CurrentStage.NextStage.locked)
+                else if (Game.CurrentStage.NextStage != null && !Game.CurrentStage.NextStage.locked)
                 {
                     r_Game_Completed.y = Menu.ScreenHeight - HUD.k_ButtonGap - HUD.k_ButtonHeight;
                     if (GUI.enabled)

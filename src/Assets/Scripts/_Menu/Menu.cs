@@ -545,6 +545,7 @@ public class Menu : MonoBehaviour
 	
 	public static void QuitGameToChallenges()
 	{
+		DeviceSpecificMenu.ChallengeIndent = 1;
 		Game.Current.StartCoroutine (_QuitGame(MenuState.Challenges));
 	}
 	
