@@ -246,7 +246,6 @@ public class Game : MonoBehaviour
 		{
 			if (nextChallenge.ID == Challenge.k_QuickgameID) Profile.Current.Quickgame_Unlocked = true;
 			else nextChallenge.Unlock();
-			nextChallenge.Refresh();
 			Menu.LevelCompleteMessages.Add(nextChallenge.Title + " unlocked");
 		}
 	}
