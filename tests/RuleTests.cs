@@ -221,4 +221,54 @@ public class RuleTests : System.IDisposable
 		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
 		Directory.Delete(dir, true);
 	}
+
+	[Fact]
+	public void TheAppStoreEditionAsksForAReviewAfterALevelAndRemembersTheAnswer()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "cubetastic-rules-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Settings.Path = dir + "/";
+		PlayerPrefs.File = dir + "/PlayerPrefs.txt";
+		PlayerPrefs.DeleteAll();
+		Challenge standard = Challenges(false)[0];
+		// the dialog of the game, as App._Initialize creates the GameController, and the camera's sound
+		GameObject dialog = (GameObject)Object.Instantiate(AppAssets.Active.GameController.GetComponentInChildren(typeof(UIDialog)).gameObject);
+		CameraControl.Audio = dialog.AddComponent<AudioSource>();
+		Engine.Frame();
+		foreach (bool appStore in new[] { true, false })
+		{
+			Engine.Building = true;
+			GameObject g = new GameObject("review");
+			Game game = g.AddComponent<Game>();
+			Menu.Current = g.AddComponent<Menu>();
+			DesktopApp app = g.AddComponent<DesktopApp>();
+			Engine.Building = false;
+			app.isAppStoreVersion = appStore;
+			App.Current = app;
+			Game.Current = game;
+			// a profile loaded and the menu's overlay gone, as in a game
+			Game.LockForEvents = false;
+			Menu.ShowOverlay = false;
+			Profile.Reset(false);
+			Game.isQuickgameMode = false;
+			Game.CurrentStage = standard.Stages[0];
+			Game.CurrentLevel = standard.Stages[0].levels[0];
+			Complete(game, 30, 10, 2);
+			for (int i = 0; i < 150 && !GUI.Drawn.Exists(c => c.Text == "don't ask\nagain"); i++) Engine.Frame();
+			DrawnControl button = GUI.Drawn.Find(c => c.Text == "don't ask\nagain");
+			Assert.Equal(appStore, button != null);
+			if (button == null) continue;
+			Assert.Contains(GUI.Drawn, c => c.Text == "do you want to review Cubetastic on the Mac App Store?");
+			Input.mousePosition = new Vector3(button.Rect.center.x, Screen.height - button.Rect.center.y, 0);
+			Engine.Frame();
+			Input.SetMouseButton(0, true);
+			Engine.Frame();
+			Input.SetMouseButton(0, false);
+			for (int i = 0; i < 30; i++) Engine.Frame();
+			Assert.Equal(-1, PlayerPrefs.GetInt("mayAskForReview"));
+		}
+		Engine.DestroyNow(dialog);
+		PlayerPrefs.File = "PlayerPrefs.txt";
+		Directory.Delete(dir, true);
+	}
 }
