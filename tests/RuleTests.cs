@@ -158,6 +158,25 @@ public class RuleTests : System.IDisposable
 		Assert.Equal(1, CellMarker.MovementGrid.Count);
 	}
 
+	/// a Game, Menu and DesktopApp with a new profile playing the first level of the challenge
+	static Game Playing(Challenge standard, bool appStore)
+	{
+		Engine.Building = true;
+		GameObject g = new GameObject("rules");
+		Game game = g.AddComponent<Game>();
+		Menu.Current = g.AddComponent<Menu>();
+		DesktopApp app = g.AddComponent<DesktopApp>();
+		Engine.Building = false;
+		app.isAppStoreVersion = appStore;
+		App.Current = app;
+		Game.Current = game;
+		Profile.Reset(false);
+		Game.isQuickgameMode = false;
+		Game.CurrentStage = standard.Stages[0];
+		Game.CurrentLevel = standard.Stages[0].levels[0];
+		return game;
+	}
+
 	/// completes the current level with this score, as Game does after the player reached the goal
 	static void Complete(Game game, int time, int moves, int turns)
 	{
@@ -174,17 +193,7 @@ public class RuleTests : System.IDisposable
 		Directory.CreateDirectory(dir);
 		Settings.Path = dir + "/";
 		Challenge standard = Challenges(false)[0];
-		Engine.Building = true;
-		GameObject g = new GameObject("rules");
-		Game game = g.AddComponent<Game>();
-		Menu.Current = g.AddComponent<Menu>();
-		App.Current = g.AddComponent<DesktopApp>();
-		Engine.Building = false;
-		Game.Current = game;
-		Profile.Reset(false);
-		Game.isQuickgameMode = false;
-		Game.CurrentStage = standard.Stages[0];
-		Game.CurrentLevel = standard.Stages[0].levels[0];
+		Game game = Playing(standard, false);
 
 		Complete(game, 30, 10, 2);
 		Assert.True(Game.Result_NewBestScore);
@@ -237,22 +246,10 @@ public class RuleTests : System.IDisposable
 		Engine.Frame();
 		foreach (bool appStore in new[] { true, false })
 		{
-			Engine.Building = true;
-			GameObject g = new GameObject("review");
-			Game game = g.AddComponent<Game>();
-			Menu.Current = g.AddComponent<Menu>();
-			DesktopApp app = g.AddComponent<DesktopApp>();
-			Engine.Building = false;
-			app.isAppStoreVersion = appStore;
-			App.Current = app;
-			Game.Current = game;
+			Game game = Playing(standard, appStore);
 			// a profile loaded and the menu's overlay gone, as in a game
 			Game.LockForEvents = false;
 			Menu.ShowOverlay = false;
-			Profile.Reset(false);
-			Game.isQuickgameMode = false;
-			Game.CurrentStage = standard.Stages[0];
-			Game.CurrentLevel = standard.Stages[0].levels[0];
 			Complete(game, 30, 10, 2);
 			for (int i = 0; i < 150 && !GUI.Drawn.Exists(c => c.Text == "don't ask\nagain"); i++) Engine.Frame();
 			DrawnControl button = GUI.Drawn.Find(c => c.Text == "don't ask\nagain");
