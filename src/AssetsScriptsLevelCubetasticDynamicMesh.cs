@@ -28,7 +28,7 @@ public class DynamicMesh : MonoBehaviour {
 	void Update () {
 
 		angle += Time.deltaTime * speed;
-		angle %= 360.0f;
+		angle %= Mathf.PI * 2;
 
 		value = Mathf.Cos(angle);
 	

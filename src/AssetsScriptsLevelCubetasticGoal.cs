@@ -81,6 +81,9 @@ public class Goal : MonoBehaviour {
 				Game.DebugLog = "Goal.FireGoal() regular";
 			}
 		}
+		else {
+			goalTimer = 0.5f;
+		}
 	}
 
 	private void FireGoal() {

@@ -142,7 +142,8 @@ public class Item : MonoBehaviour {
 		while (true) {
 			
 			if (!isEnabled) {
-				yield break;
+				yield return null;
+				continue;
 			}
 			
 			hoverSatellite.localEulerAngles = Vector3.up * (originalRotation + Game.PulseValue * rotation);

@@ -73,7 +73,7 @@ public class CubePlane : MonoBehaviour {
 		set { 
 			_rotationID = value;
 			if (_rotationID < 0) {
-				_rotationID = 3;
+				_rotationID = _rotationID % 4 + 4;
 			}
 			_rotationID = _rotationID % 4;
 		}

@@ -301,7 +301,7 @@ public class Challenge : MonoBehaviour {
 		stats_Trophies[0] = PlayerPrefs.GetInt (Prefix + "_stats_Trophies1");
 		stats_Trophies[1] = PlayerPrefs.GetInt (Prefix + "_stats_Trophies2");
 		stats_Trophies[2] = PlayerPrefs.GetInt (Prefix + "_stats_Trophies3");
-		stats_Trophies[3] = PlayerPrefs.GetInt (Prefix + "_stats_Trophies3");
+		stats_Trophies[3] = PlayerPrefs.GetInt (Prefix + "_stats_Trophies4");
 		
 		for (int i = 0; i < Stages.Length; i++){
 			(Stages[i] as LevelStage).Load_iPad();

@@ -69,6 +69,15 @@ public class MenuTests
 			Assert.Matches("Overall Moves\n.* 16\n", s[2]);
 			Assert.Matches("Overall Turns\n.* 1\n", s[2]);
 		}
+		using (Run run = new Run())
+		{
+			string walk = PlayTests.FirstStage.Replace("key Space", "click tap here to continue");
+			string output = run.Start("iphone", walk + "click back to menu; wait 3; click <back>; wait 2; click <back>; wait 2; click <back>; wait 2; click statistics; wait 2; screen; click <back>; wait 2; screen");
+			string[] s = output.Split("--- screen");
+			Assert.Matches("Overall Moves\n.* 16\n", s[1]);
+			Assert.Contains("button  [480 575 65x65] <back>", s[1]);
+			Assert.DoesNotContain("Overall Moves", s[2]);
+		}
 	}
 
 	/// a proxy on this machine that answers the update check once

@@ -104,6 +104,27 @@ public class RuleTests : System.IDisposable
 		Assert.Equal(1, level.trophies[(int)Trophy.Combi]);
 		Assert.Equal(3, standard.Stages[0].LevelsUnlocked);
 		Assert.True(Profile.Current.Quickgame_Unlocked);
+
+		// another save while the async profile save waits for the next frame
+		Engine.Building = true;
+		Game.Current = new GameObject("rules").AddComponent<Game>();
+		Engine.Building = false;
+		Profile.Current.stats_All_Moves = 43;
+		Profile.Save_Async();
+		Profile.Save();
+		for (int i = 0; i < 5; i++) Engine.Frame();
+		Profile.Reset(false);
+		Profile.Load();
+		Assert.Equal(43, Profile.Current.stats_All_Moves);
+		Assert.Equal(2, level.completedCount);
+
+		// a setting without a value is left out, the others read back
+		GamePrefs.Clear();
+		GamePrefs.SetString("profile2_name", null);
+		GamePrefs.SetInt("music", 1);
+		GamePrefs.Write("game.data");
+		Assert.True(GamePrefs.Read("game.data"));
+		Assert.Equal(1, GamePrefs.GetInt("music"));
 		Directory.Delete(dir, true);
 	}
 

@@ -725,6 +725,8 @@ public class iPhoneHDSpecificMenu : DeviceSpecificMenu
 			GUI.Button(new Rect(newVectorPosition.x, newVectorPosition.y, k_ScrollThumb_Width, k_ScrollThumb_Height), string.Empty, AppAssets.Skin.verticalScrollbarThumb);
 		}
 
+		GUI.EndGroup();
+
 		r_Statistics.x = 0;
 		r_Statistics.y = Menu.ScreenHeight - k_Window_Footer;
 		r_Statistics.width = k_Window_Footer;

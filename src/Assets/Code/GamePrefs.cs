@@ -19,7 +19,9 @@ public static class GamePrefs
 	public static void Write(string file)
 	{
 		writer = new BinaryWriter(new FileStream(Settings.Path + file, FileMode.OpenOrCreate));
-		writer.Write (prefs.Count);
+		int count = 0;
+		foreach (object v in prefs.Values) if (v != null) count++;
+		writer.Write (count);
 		foreach (string i in prefs.Keys)
 		{
 			if (prefs[i] == null) { Debug.LogError("GamePrefs.Write() null-object for id: " + i); continue; }

@@ -142,7 +142,7 @@ public class App : MonoBehaviour
 		AppAssets.Active = AppAssets;
 		
 		// 1. Create Logo Screen (from Scene)
-		if( AppAssets.Active.LogoScreen ) RuntimeUtil.InstantiateGameObject( AppAssets.Active.LogoScreen );
+		if( AppAssets && AppAssets.Active.LogoScreen ) RuntimeUtil.InstantiateGameObject( AppAssets.Active.LogoScreen );
 
 		// 1.5 Wait to make sure everything else is loaded already
 		yield return null;

@@ -42,7 +42,7 @@ public class AppInfo : MonoBehaviour
 		}
 	}
 
-	public static string GetAppVersionString( int v ) { return v.ToString("00#").Insert(1,".").Insert(4,"."); }
+	public static string GetAppVersionString( int v ) { return v.ToString("0000#").Insert(1,".").Insert(4,"."); }
 	
 	public static bool StartInFullscreen = false;
 	

@@ -547,7 +547,7 @@ public class DeviceSpecificMenu
 		r_Challanges.height = Menu.ScreenHeight - k_Window_TitleBar - k_Window_Footer;
 		GUI.BeginGroup(r_Challanges);
 		{
-			Scroll_Challanges_Min = Mathf.Max(540 - r_Challanges.height, 0);
+			Scroll_Challanges_Min = Mathf.Max(k_Challenges_EntryYs[2] + 180 - r_Challanges.height, 0);
 			
 			if (Menu.State == MenuState.Challenges)
 			{
@@ -1122,7 +1122,7 @@ public class DeviceSpecificMenu
 	// scrolling area ------------------------------------------------------
 		
 		{
-			Scroll_Achievements_Min = Mathf.Max((4*k_Achievements_Line) - r_Achievements.height, 0);
+			Scroll_Achievements_Min = Mathf.Max(k_ProgressBarSpeed + (4*128) - r_Achievements.height, 0);
 			
 			if (Menu.State == MenuState.Achievements)
 			{

@@ -167,7 +167,7 @@ public class Profile {
 		Game.Current.StartCoroutine(_Save_Async());
 	}
 	private static System.Collections.IEnumerator _Save_Async() {
-		GamePrefs.Clear();
+		System.Collections.Hashtable prefs = GamePrefs.prefs = new System.Collections.Hashtable(256);
     	
 		GamePrefs.SetInt("stats_all_moves",				Current.stats_All_Moves);
 		GamePrefs.SetInt("stats_all_turns",				Current.stats_All_Turns);
@@ -186,7 +186,9 @@ public class Profile {
 		GamePrefs.SetInt("lastplayed_challenge_id",		Current.LastPlayedChallengeID);
 		
 		for (int c = 0; c < Challenge.All.Length; c++) {
+			GamePrefs.prefs = new System.Collections.Hashtable(256);	// others save and load meanwhile
 			yield return null;
+			GamePrefs.prefs = prefs;
 			Challenge.All[c].Save();
 		}
 		for (int t = 0; t < Current.trophies_All.Length; t++) {

@@ -178,7 +178,7 @@ public class UIDialog : MonoBehaviour {
 				if(resetOnFirstInput && inputString != inputString_original) {
 					// delete original string from input or reset field
 					if (inputString.Contains(inputString_original))
-						inputString =	inputString.Replace(inputString_original, string.Empty);
+						inputString =	inputString_original == string.Empty ? inputString : inputString.Replace(inputString_original, string.Empty);
 					else
 						inputString =	string.Empty;
 					resetOnFirstInput =	false;

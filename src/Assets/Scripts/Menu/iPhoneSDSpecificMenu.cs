@@ -769,6 +769,7 @@ public class iPhoneSDSpecificMenu : iPhoneHDSpecificMenu
 
         GUI.EndGroup();
 
+        r_Statistics.height = Menu.ScreenHeight - k_Window_Header - k_Window_Footer;
         // draw scrollbar
         if (Menu.State == MenuState.Statistics && IsSkrolling)
         {

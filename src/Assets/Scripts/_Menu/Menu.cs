@@ -250,7 +250,7 @@ public class Menu : MonoBehaviour
 
     public static LevelStage SelectedStage
     {
-        get { return SelectedStageID < 0 ? null : Challenge.Current.Stages[SelectedStageID - 1]; }
+        get { return SelectedStageID < 1 ? null : Challenge.Current.Stages[SelectedStageID - 1]; }
     }
 
     public static LevelEntry SelectedLevel
