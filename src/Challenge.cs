@@ -93,8 +93,7 @@ public class Challenge : MonoBehaviour {
 	{
 		get
 		{
-			string s = ((int) CurrentProgress).ToString("d" ) + "%";
-			return s;
+			return ((int) CurrentProgress).ToString("d" ) + "%";
 		}
 	}
 	
@@ -102,7 +101,7 @@ public class Challenge : MonoBehaviour {
 	{
 		get
 		{
-			return Mathf.Max(0, Mathf.FloorToInt((float) (LevelsCount / 2)) - LevelsCompleted);
+			return Mathf.Max(0, Mathf.FloorToInt(LevelsCount / 2) - LevelsCompleted);
 		}
 	}
 	

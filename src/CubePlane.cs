@@ -372,7 +372,7 @@ public class CubePlane : MonoBehaviour {
 	public Vector3 GetPosition(PlaneType type, int value) {
 		
 		return new Vector3(
-			((int)type == (int)PlaneType.PlaneX) ? (value - ParentCube.OffsetX) : 0.0f,
+			(type == PlaneType.PlaneX) ? (value - ParentCube.OffsetX) : 0.0f,
 			-ParentCube.PlaneCountHeight / 2.0f,
 			(type == PlaneType.PlaneY) ? (value - ParentCube.OffsetY) : 0.0f
 		);
@@ -389,7 +389,7 @@ public class CubePlane : MonoBehaviour {
 		
 		return new Vector3(
 			0,
-			((int)type == (int)PlaneType.PlaneX) ? 90 : 0,
+			(type == PlaneType.PlaneX) ? 90 : 0,
 			(type == PlaneType.PlaneY) ? 0 : 0
 		);
 		

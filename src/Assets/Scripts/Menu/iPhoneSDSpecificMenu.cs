@@ -540,7 +540,7 @@ public class iPhoneSDSpecificMenu : iPhoneHDSpecificMenu
         }
 
         // exit game
-        if ((int)App.Platform < (int)Platform.iPhone5G)
+        if (App.Platform < Platform.iPhone5G)
         {
             Game_Paused_Buttons++;
             r_Game_Paused.y = Menu.ScreenHeight - HUD.k_ButtonHeight - Game_Paused_Buttons * HUD.k_ButtonGap;

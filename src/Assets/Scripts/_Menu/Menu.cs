@@ -797,7 +797,7 @@ public static class MenuTools
 	/// </returns>
 	public static string GetTime(int sec)
 	{
-		return string.Format("{0:D2}:{1:D2}", (int)(sec / 60), sec % 60);
+		return string.Format("{0:D2}:{1:D2}", sec / 60, sec % 60);
 	}
 	
 	public static Color HSBToColor(float hsb_h, float hsb_s, float hsb_b)

@@ -76,14 +76,14 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 		}
 		GUI.color = DeviceSpecificHUD.GUIColorBak;
 		GUI.enabled = !DeviceSpecificHUD.Lock;
-		DeviceSpecificHUD.TopBar = new Rect(0f, DeviceSpecificHUD.TopBarY, (float)Menu.ScreenWidth, (float)HUD.k_BarHeight);
+		DeviceSpecificHUD.TopBar = new Rect(0f, DeviceSpecificHUD.TopBarY, Menu.ScreenWidth, HUD.k_BarHeight);
 		if (DeviceSpecificHUD.TopBarFactor > 0f)
 		{
 			if (Goal.SwitchCount > 0 && !Goal.Active)
 			{
 				Draw_GoalSwitches();
 			}
-			DeviceSpecificHUD.TopBar = new Rect(0f, DeviceSpecificHUD.TopBarFactor, (float)Menu.ScreenWidth, (float)HUD.k_BarHeight);
+			DeviceSpecificHUD.TopBar = new Rect(0f, DeviceSpecificHUD.TopBarFactor, Menu.ScreenWidth, HUD.k_BarHeight);
 			if (Game.State == GameState.PreGame || !ActorPlayer.isStarted)
 			{
 				DeviceSpecificHUD.TopBar.y = DeviceSpecificHUD.TopBarY + 8f;
@@ -97,11 +97,11 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 			else if (Game.State == GameState.Running)
 			{
 				DeviceSpecificHUD.TopBar.x = 0f;
-				DeviceSpecificHUD.TopBar.y = (float)(-HUD.k_BarHeight) + DeviceSpecificHUD.TopBarFactor * (float)HUD.k_BarHeight;
-				DeviceSpecificHUD.TopBar.height = (float)(HUD.k_BarHeight * 4);
-				DeviceSpecificHUD.TopBar.width = (float)HUD.k_BarHeight;
+				DeviceSpecificHUD.TopBar.y = -HUD.k_BarHeight + DeviceSpecificHUD.TopBarFactor * HUD.k_BarHeight;
+				DeviceSpecificHUD.TopBar.height = HUD.k_BarHeight * 4;
+				DeviceSpecificHUD.TopBar.width = HUD.k_BarHeight;
 				MenuTools.Box(DeviceSpecificHUD.TopBar);
-				DeviceSpecificHUD.TopBar.height = (float)HUD.k_BarHeight;
+				DeviceSpecificHUD.TopBar.height = HUD.k_BarHeight;
 				GUI.enabled = !DeviceSpecificHUD.LockTopButtons;
 				if (Menu.State != MenuState.Game_Paused && DeviceSpecificMenu.GUIButton(DeviceSpecificHUD.TopBar, AppAssets.Textures[15]) && !DeviceSpecificHUD.isShowingQuickhelp)
 				{
@@ -110,8 +110,8 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 				}
 				GUI.enabled = !DeviceSpecificHUD.Lock;
 				DeviceSpecificHUD.TopBar.width = 180f;
-				DeviceSpecificHUD.TopBar.x = (float)Menu.ScreenWidth - DeviceSpecificHUD.TopBar.width;
-				DeviceSpecificHUD.TopBar.height = (float)HUD.k_BarHeight;
+				DeviceSpecificHUD.TopBar.x = Menu.ScreenWidth - DeviceSpecificHUD.TopBar.width;
+				DeviceSpecificHUD.TopBar.height = HUD.k_BarHeight;
 				MenuTools.Box(DeviceSpecificHUD.TopBar);
 				DeviceSpecificHUD.TopBar.y = DeviceSpecificHUD.TopBarY + 7f;
 				DeviceSpecificHUD.TopBar.height = 36f;
@@ -126,22 +126,22 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 					Draw_Trophy();
 				}
 				DeviceSpecificHUD.TopBar.x = 0f;
-				DeviceSpecificHUD.TopBar.y = (float)(-HUD.k_BarHeight) + DeviceSpecificHUD.TopBarFactor * (float)HUD.k_BarHeight * 2f;
-				DeviceSpecificHUD.TopBar.height = (float)HUD.k_BarHeight;
-				DeviceSpecificHUD.TopBar.width = (float)HUD.k_BarHeight;
+				DeviceSpecificHUD.TopBar.y = -HUD.k_BarHeight + DeviceSpecificHUD.TopBarFactor * HUD.k_BarHeight * 2f;
+				DeviceSpecificHUD.TopBar.height = HUD.k_BarHeight;
+				DeviceSpecificHUD.TopBar.width = HUD.k_BarHeight;
 				GUI.enabled = (DeviceSpecificHUD.LockTopButtons ? false : !DeviceSpecificHUD.isShowingTutorial);
 				if (DeviceSpecificMenu.GUIButton(DeviceSpecificHUD.TopBar, AppAssets.Textures[19]) && !DeviceSpecificHUD.isShowingQuickhelp)
 				{
 					Menu.Sound_Click();
 					Game.RestartGame();
 				}
-				DeviceSpecificHUD.TopBar.y = (float)(-HUD.k_BarHeight) + DeviceSpecificHUD.TopBarFactor * (float)HUD.k_BarHeight * 3f;
+				DeviceSpecificHUD.TopBar.y = -HUD.k_BarHeight + DeviceSpecificHUD.TopBarFactor * HUD.k_BarHeight * 3f;
 				if (DeviceSpecificMenu.GUIButton(DeviceSpecificHUD.TopBar, AppAssets.Textures[20]) && !DeviceSpecificHUD.isShowingQuickhelp)
 				{
 					Menu.Sound_Click();
 					DeviceSpecificHUD.ShowQuickhelp();
 				}
-				DeviceSpecificHUD.TopBar.y = (float)(-HUD.k_BarHeight) + DeviceSpecificHUD.TopBarFactor * (float)HUD.k_BarHeight * 4f;
+				DeviceSpecificHUD.TopBar.y = -HUD.k_BarHeight + DeviceSpecificHUD.TopBarFactor * HUD.k_BarHeight * 4f;
 				if (DeviceSpecificMenu.GUIButton(DeviceSpecificHUD.TopBar, Settings.CameraZoom ? AppAssets.Textures[38] : AppAssets.Textures[37]) && !DeviceSpecificHUD.isShowingQuickhelp)
 				{
 					Menu.Sound_Click();
@@ -166,7 +166,7 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 		{
 			if (DeviceSpecificHUD.isShowingTutorial)
 			{
-				DeviceSpecificHUD.r_Tutorial.height = (float)iPhoneApp.k_Screen_Height;
+				DeviceSpecificHUD.r_Tutorial.height = iPhoneApp.k_Screen_Height;
 				GUI.color = Menu.c_white_40;
 				GUI.DrawTexture(DeviceSpecificHUD.r_Tutorial, AppAssets.Textures[0]);
 				GUI.color = Menu.c_white_100;
@@ -177,7 +177,7 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 				DeviceSpecificHUD.GUIColor = Menu.c_white_100;
 				DeviceSpecificHUD.GUIColor.a = Mathf.Clamp01(DeviceSpecificHUD.QuickhelpFactor);
 				GUI.color = DeviceSpecificHUD.GUIColor;
-				DeviceSpecificHUD.r_Tutorial.height = (float)iPhoneApp.k_Screen_Height;
+				DeviceSpecificHUD.r_Tutorial.height = iPhoneApp.k_Screen_Height;
 				GUI.DrawTexture(Menu.ScreenRectFull, AppAssets.Textures[51]);
 			}
 			if (DeviceSpecificHUD.highlightTutorial_current > 0f)
@@ -198,9 +198,9 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 	{
 		GUI.color = Menu.c_white_90;
 		DeviceSpecificHUD.TopBar.width = 250f;
-		DeviceSpecificHUD.TopBar.x = (float)Menu.ScreenWidth - DeviceSpecificHUD.TopBar.width;
+		DeviceSpecificHUD.TopBar.x = Menu.ScreenWidth - DeviceSpecificHUD.TopBar.width;
 		DeviceSpecificHUD.TopBar.height = 60f;
-		DeviceSpecificHUD.TopBar.y = (float)Menu.ScreenHeight - DeviceSpecificHUD.TopBarFactor * DeviceSpecificHUD.TopBar.height;
+		DeviceSpecificHUD.TopBar.y = Menu.ScreenHeight - DeviceSpecificHUD.TopBarFactor * DeviceSpecificHUD.TopBar.height;
 		AppAssets.Skin.label.font = AppAssets.Fonts[2];
 		MenuTools.Box(DeviceSpecificHUD.TopBar);
 		DeviceSpecificHUD.TopBar.y = DeviceSpecificHUD.TopBar.y + 1f;
@@ -219,14 +219,14 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 	{
 		GUI.color = Menu.c_white_90;
 		DeviceSpecificHUD.TopBar.width = 200f;
-		DeviceSpecificHUD.TopBar.x = (float)Menu.ScreenWidth - DeviceSpecificHUD.TopBar.width;
+		DeviceSpecificHUD.TopBar.x = Menu.ScreenWidth - DeviceSpecificHUD.TopBar.width;
 		if (Game.CurrentLevel.allowTrophy)
 		{
-			DeviceSpecificHUD.TopBar.y = (float)Menu.ScreenHeight - DeviceSpecificHUD.TopBarFactor * 120f;
+			DeviceSpecificHUD.TopBar.y = Menu.ScreenHeight - DeviceSpecificHUD.TopBarFactor * 120f;
 		}
 		else
 		{
-			DeviceSpecificHUD.TopBar.y = (float)Menu.ScreenHeight - DeviceSpecificHUD.TopBarFactor * 56f;
+			DeviceSpecificHUD.TopBar.y = Menu.ScreenHeight - DeviceSpecificHUD.TopBarFactor * 56f;
 		}
 		DeviceSpecificHUD.TopBar.height = 52f;
 		AppAssets.Skin.label.font = AppAssets.Fonts[2];
@@ -241,8 +241,8 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 	private static void Draw_StageNameBar()
 	{
 		DeviceSpecificHUD.StageNameHeight = 128f + 16f * (1f - DeviceSpecificHUD.StageNameFactor * DeviceSpecificHUD.StageNameFactor);
-		DeviceSpecificHUD.rectBox = new Rect(0f, ((float)Menu.ScreenHeight - DeviceSpecificHUD.StageNameHeight) / 2f, (float)Menu.ScreenWidth, DeviceSpecificHUD.StageNameHeight);
-		DeviceSpecificHUD.rectBar = new Rect(0f, ((float)Menu.ScreenHeight - 128f) / 2f, (float)Menu.ScreenWidth, 128f);
+		DeviceSpecificHUD.rectBox = new Rect(0f, (Menu.ScreenHeight - DeviceSpecificHUD.StageNameHeight) / 2f, Menu.ScreenWidth, DeviceSpecificHUD.StageNameHeight);
+		DeviceSpecificHUD.rectBar = new Rect(0f, (Menu.ScreenHeight - 128f) / 2f, Menu.ScreenWidth, 128f);
 		MenuTools.BoxOpaque(DeviceSpecificHUD.rectBox);
 		DeviceSpecificHUD.rectBar.y = DeviceSpecificHUD.rectBar.y + 24f;
 		if (!Game.isQuickgameMode)
@@ -266,7 +266,7 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 
 	public static IEnumerator DoTutorialTap()
 	{
-		DeviceSpecificHUD.r_Tutorial_MenuArea = new Rect(0f, 0f, (float)HUD.k_BarHeight, (float)HUD.k_BarHeight);
+		DeviceSpecificHUD.r_Tutorial_MenuArea = new Rect(0f, 0f, HUD.k_BarHeight, HUD.k_BarHeight);
 		while (DeviceSpecificMenu.HasTap)
 		{
 			yield return null;
