@@ -220,7 +220,7 @@ public class DesktopApp : App {
 			Settings.PreferFullscreenBecauseOfLowRes= true;
 			Debug.Log("GetNativeResolution() PreferFullscreenBecauseOfLowRes");
 		}
-		if (NativeRes.height < 768 || NativeRes.width < 1024) {
+		if (NativeRes.height < k_Screen_Height || NativeRes.width < k_Screen_Width) {
 			Settings.LowResolutionAbort = true;
 			Settings.PreferFullscreenBecauseOfLowRes = false;
 		}
@@ -310,7 +310,7 @@ public class DesktopApp : App {
 	#region MainMenu_Settings
 	public override void MainMenu_Settings()
 	{
-		if (GUI.Button(Menu.r_Settings, AppAssets.Textures[40]) && !Menu.SettingsDialogEnabled) {
+		if (GUI.Button(Menu.r_Settings, AppAssets.Textures[T.settings]) && !Menu.SettingsDialogEnabled) {
 			Menu.Sound_Click();
 			
 			Menu.UpdateSettings();
@@ -322,7 +322,7 @@ public class DesktopApp : App {
 	#endregion
 
 	public override void IngameMenu_Settings(ref Rect r) {
-		if (Menu.Drawing.DrawElement_LineButton(ref r, "settings", AppAssets.Textures[40]) && !Menu.SettingsDialogEnabled) {
+		if (Menu.Drawing.DrawElement_LineButton(ref r, "settings", AppAssets.Textures[T.settings]) && !Menu.SettingsDialogEnabled) {
 			Menu.Sound_Click();
 			
 			Menu.UpdateSettings();

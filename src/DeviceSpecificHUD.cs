@@ -508,7 +508,7 @@ public class DeviceSpecificHUD
                 GUIColor.a = Mathf.Clamp01(QuickhelpFactor);
                 GUI.color = GUIColor;
                 r_Tutorial.height = Menu.ScreenHeight;
-                GUI.DrawTexture(Menu.ScreenRectFull, AppAssets.Textures[51], ScaleMode.StretchToFill);
+                GUI.DrawTexture(Menu.ScreenRectFull, AppAssets.Textures[T.quickhelp], ScaleMode.StretchToFill);
             }
 
             if (highlightTutorial_current > 0f)

@@ -209,7 +209,7 @@ public class iPhoneApp : App
 	
 	public override void MainMenu_Settings ()
 	{
-		if (DeviceSpecificMenu.GUIButton(Menu.r_Settings, AppAssets.Textures[40]) && !Menu.SettingsDialogEnabled)
+		if (DeviceSpecificMenu.GUIButton(Menu.r_Settings, AppAssets.Textures[T.settings]) && !Menu.SettingsDialogEnabled)
 		{
 			Menu.Sound_Click();
 			Menu.UpdateSettings();
@@ -220,7 +220,7 @@ public class iPhoneApp : App
 	
 	public override void IngameMenu_Settings (ref Rect r)
 	{
-		if (Menu.Drawing.DrawElement_LineButton(ref r, "settings", AppAssets.Textures[40]) && !Menu.SettingsDialogEnabled)
+		if (Menu.Drawing.DrawElement_LineButton(ref r, "settings", AppAssets.Textures[T.settings]) && !Menu.SettingsDialogEnabled)
 		{
 			Menu.Sound_Click();
 			Menu.UpdateSettings();

@@ -178,7 +178,7 @@ public class iPhoneHDSpecificHUD : DeviceSpecificHUD {
 				DeviceSpecificHUD.GUIColor.a = Mathf.Clamp01(DeviceSpecificHUD.QuickhelpFactor);
 				GUI.color = DeviceSpecificHUD.GUIColor;
 				DeviceSpecificHUD.r_Tutorial.height = iPhoneApp.k_Screen_Height;
-				GUI.DrawTexture(Menu.ScreenRectFull, AppAssets.Textures[51]);
+				GUI.DrawTexture(Menu.ScreenRectFull, AppAssets.Textures[T.quickhelp]);
 			}
 			if (DeviceSpecificHUD.highlightTutorial_current > 0f)
 			{
