@@ -229,7 +229,7 @@ public class CellMarker : MonoBehaviour
 	/// </summary>
 	void Start()  
 	{
-		if(dummy){  return; } // dummy m rkers do not need it
+		if(dummy){  return; } // dummy markers do not need it
 		
 		node = new AStarNode2D(null,null, 0, X, Y);
 		node.cell = this;

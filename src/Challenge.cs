@@ -13,7 +13,7 @@ public class Challenge : MonoBehaviour {
 	{
 		get
 		{
-			return CurrentID < 0 ? null : All[CurrentID] as Challenge;
+			return CurrentID < 0 ? null : All[CurrentID];
 		}
 	}
 	
@@ -25,19 +25,19 @@ public class Challenge : MonoBehaviour {
 	public static Challenge cStandard{
 		get
 		{
-			return All[k_StandardID] as Challenge;
+			return All[k_StandardID];
 		}
 	}
 	public static Challenge cSpecial{
 		get
 		{
-			return All[k_SpecialID] as Challenge;
+			return All[k_SpecialID];
 		}
 	}
 	public static Challenge cQuickgame{
 		get
 		{
-			return All[k_QuickgameID] as Challenge;
+			return All[k_QuickgameID];
 		}
 	}
 	
@@ -121,14 +121,14 @@ public class Challenge : MonoBehaviour {
 		ID = id;
 		
 		if(ID < 2){ 
-			next = All[ID+1] as Challenge; 
+			next = All[ID+1]; 
 		}
 		
 		LevelsCount = 0;
 		LevelStage iLevelStage;
 		
 		for(int i = 0; i < Stages.Length; i++){
-			iLevelStage = Stages[i] as LevelStage;
+			iLevelStage = Stages[i];
 			
 			iLevelStage.ID = i+1;
 			iLevelStage.isTutorialStage = ID == k_StandardID && iLevelStage.ID == 1;
@@ -262,7 +262,7 @@ public class Challenge : MonoBehaviour {
 		GamePrefs.SetInt (Prefix + "_stats_trophies4", stats_Trophies[3]);
 		
 		for (int i = 0; i < Stages.Length; i++){
-			(Stages[i] as LevelStage).Save();
+			Stages[i].Save();
 		}
 	}
 	
@@ -280,7 +280,7 @@ public class Challenge : MonoBehaviour {
 		stats_Trophies[3] = GamePrefs.GetInt (Prefix + "_stats_trophies4");
 		
 		for (int i = 0; i < Stages.Length; i++){
-			(Stages[i] as LevelStage).Load();
+			Stages[i].Load();
 		}
 		
 		Refresh();
@@ -303,7 +303,7 @@ public class Challenge : MonoBehaviour {
 		stats_Trophies[3] = PlayerPrefs.GetInt (Prefix + "_stats_Trophies4");
 		
 		for (int i = 0; i < Stages.Length; i++){
-			(Stages[i] as LevelStage).Load_iPad();
+			Stages[i].Load_iPad();
 		}
 		
 		Refresh();
@@ -324,11 +324,11 @@ public class Challenge : MonoBehaviour {
 		LevelsUnlocked = 0;
 		
 		for( int i = 0; i < Stages.Length; i++){
-			(Stages[i] as LevelStage).LevelsUnlocked = 0;
-			(Stages[i] as LevelStage).CurrentProgress = 0f; // *
+			Stages[i].LevelsUnlocked = 0;
+			Stages[i].CurrentProgress = 0f; // *
 			
-			for( int j = 0; j < (Stages[i] as LevelStage).levels.Length; j++){
-				LevelEntry lvl = (Stages[i] as LevelStage).levels[j];
+			for( int j = 0; j < Stages[i].levels.Length; j++){
+				LevelEntry lvl = Stages[i].levels[j];
 				
 				lvl.completedCount = 0;
 				lvl.playCount = 0;
@@ -344,7 +344,7 @@ public class Challenge : MonoBehaviour {
 				lvl.trophies = new int[4];
 			}
 			
-			(Stages[i] as LevelStage).Refresh();
+			Stages[i].Refresh();
 		}
 		
 		stats_Played = 0;
