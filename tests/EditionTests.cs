@@ -2,7 +2,7 @@ using System.IO;
 using Xunit;
 
 /// The other starts: the lite edition, iPad with the 1.0 migration, iPhone HD and SD, and the three bootstraps.
-public class StartsTests
+public class EditionTests
 {
 	const string Level1 = PlayTests.Start + "click first steps; wait 1; click walk to the goal; wait 5; ";
 
