@@ -1763,7 +1763,7 @@ public class DeviceSpecificMenu
 			    : Game.CurrentLevel.DisplayNumberAndTitle);
 	}
 
-	public virtual void DrawElement_TropyhEarned (string trophy)
+	public virtual void DrawElement_TrophyEarned (string trophy)
 	{
 		GUILayout.BeginVertical(AppAssets.UIStyles[26]);
 		completeTrophies = "trophy earned: "+ trophy;
